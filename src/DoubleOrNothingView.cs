@@ -1,0 +1,11 @@
+public class DoubleOrNothingView : ScreenBehavior
+{
+    public void Reset()
+    {
+    }
+}
+
+public static class DoubleOrNothingExperimentType
+{
+    public const int NoButton = 1;
+}

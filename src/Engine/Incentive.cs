@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Engine
+{
+    public class Incentive
+    {
+        public List<Resource> Reward { get; set; }
+    }
+}

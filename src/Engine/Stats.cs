@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+
+namespace Engine
+{
+    public class Stats
+    {
+        public bool HasSpunOnceThisSession { get; set; }
+
+        public bool PayerStatus { get; set; }
+
+        public bool SessionDataFlushed { get; set; }
+
+        public DateTime? InstallDate { get; set; }
+
+        public DateTime? LastPlayed { get; set; }
+
+        public DateTime? LastPlayedDay { get; set; }
+
+        public DateTime? LastPossibleSessionEnd { get; set; }
+
+        public DateTime? LastPurchase { get; set; }
+
+        public Dictionary<string, double> CreditInflow { get; set; }
+
+        public Dictionary<string, double> CreditOutflow { get; set; }
+
+        public double FirstPurchasePrice { get; set; }
+
+        public double SumBets { get; set; }
+
+        public double SumPurchases { get; set; }
+
+        public int BetCount { get; set; }
+
+        public int SpinCount { get; set; }
+
+        public int TotalTransactions { get; set; }
+
+        public int? FirstPurchaseLevel { get; set; }
+
+        public int? FirstPurchaseTenure { get; set; }
+
+        public Stats()
+        {
+        }
+
+        public void TrackInflow(string name, double amount)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public class GenericTextDialog : MonoBehaviour
+{
+    public void Show(string name, Action action)
+    {
+    }
+}

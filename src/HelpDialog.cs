@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class HelpDialog : MonoBehaviour
+{
+    public event Action OnPlayClicked;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelUI : MonoBehaviour
+{
+    public Transform Diamonds { get; set; }
+}

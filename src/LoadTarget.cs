@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LoadTarget : MonoBehaviour
+{
+    public string LoadType;
+
+    public string MachineName;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LobbyLevelUI : MonoBehaviour
+{
+    public double Exp { get; set; }
+}

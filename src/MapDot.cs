@@ -1,0 +1,7 @@
+using UnityEngine;
+using Engine;
+
+public class MapDot : MonoBehaviour
+{
+    public int Level;
+}

@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class NetworkIssuesDialog : MonoBehaviour
+{
+    public event Action OnClose;
+}

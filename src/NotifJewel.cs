@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NotifJewel : MonoBehaviour
+{
+    public void Trigger()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Radical
+{
+}
+
+namespace Radical.Social
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RateAppFlow : MonoBehaviour
+{
+    public bool ShouldFireOnLobbyLoad { get; set; }
+}

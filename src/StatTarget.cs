@@ -1,0 +1,5 @@
+public enum StatTarget
+{
+    All,
+    NoFlurry
+}

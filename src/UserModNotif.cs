@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UserModNotif : MonoBehaviour
+{
+    public tk2dTextMesh Text;
+}

@@ -1,0 +1,7 @@
+public static class Util
+{
+    public static string GetPromoPlatform()
+    {
+        return default;
+    }
+}
