@@ -3,14 +3,19 @@ using UnityEngine;
 
 public static class DateTimeExtensions
 {
+    private static readonly TimeZoneInfo Pacific = TimeZoneInfo.FindSystemTimeZoneById("America/Los_Angeles");
+
     public static DateTime ConvertToLocal(this DateTime dateTime)
     {
-        return default;
+        return dateTime.ToLocalTime();
     }
 
+    /// <summary>
+    /// The time in California, where the game's days and weeks are counted.
+    /// </summary>
     public static DateTime ToPST(this DateTime dateTime)
     {
-        return default;
+        return TimeZoneInfo.ConvertTime(dateTime, Pacific);
     }
 }
 

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 public static class PlatformConstants
 {
@@ -6,15 +9,29 @@ public static class PlatformConstants
 
     public const string HIGHEST_WIN_LEADERBOARD_NAME = "HighestWin";
 
-    public const string S3_BASE = "";
+    /// <summary>
+    /// The content server: the setting SLOTS_CONTENT_URL, else the copy of its files beside the program.
+    /// </summary>
+    public static readonly string S3_BASE = Environment.GetEnvironmentVariable("SLOTS_CONTENT_URL")
+        ?? new Uri(Path.Combine(AppContext.BaseDirectory, "content")).AbsoluteUri;
 
-    public static AmplitudeConfig AmplitudeConfig { get; set; }
+    public static AmplitudeConfig AmplitudeConfig { get; } = new AmplitudeConfig() { Key = "slots-amplitude" };
 
-    public static List<PurchasePackage> PurchasePackages { get; set; }
+    private static readonly object[] MetricConfigs = { new FlurryConfig() { Key = "slots-flurry" }, AmplitudeConfig };
+
+    /// <summary>
+    /// The packages of the purchase dialog: credits and their price in cents.
+    /// </summary>
+    public static List<PurchasePackage> PurchasePackages { get; } = new List<PurchasePackage>()
+    {
+        new PurchasePackage() { ProductName = "credits_small", Amount = 10000, Price = 199 },
+        new PurchasePackage() { ProductName = "credits_medium", Amount = 30000, Price = 499 },
+        new PurchasePackage() { ProductName = "credits_large", Amount = 100000, Price = 999 },
+    };
 
     public static T GetMetricConfig<T>()
     {
-        return default;
+        return MetricConfigs.OfType<T>().FirstOrDefault();
     }
 }
 

@@ -25,6 +25,8 @@ public class PurchasePackage
     public double Amount { get; set; }
 
     public string ProductName { get; set; }
+
+    public double Price { get; set; }
 }
 
 public enum PurchaseVerificationResult

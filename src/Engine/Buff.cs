@@ -1,9 +1,21 @@
+using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 namespace Engine
 {
+    /// <summary>
+    /// A timed advantage on the user, for one machine and bet resource or (when null) for all.
+    /// </summary>
+    [JsonDerivedType(typeof(Buff), "Buff")]
+    [JsonDerivedType(typeof(StickySymbolBuff), "Sticky")]
+    [JsonDerivedType(typeof(MeltingStickySymbolBuff), "Melting")]
     public class Buff
     {
+        public string Machine { get; set; }
+        public string BetResource { get; set; }
+        public DateTime Start { get; set; }
+        public DateTime End { get; set; }
     }
 
     public class StickySymbolBuff : Buff
@@ -17,9 +29,14 @@ namespace Engine
 
     public class BuffManager
     {
-        public List<Buff> GetValidActiveBuffs(string name, string name2)
+        public List<Buff> Buffs { get; set; } = new List<Buff>();
+
+        public List<Buff> GetValidActiveBuffs(string machine, string betResource)
         {
-            return default;
+            DateTime now = DateTime.UtcNow;
+            return Buffs.FindAll(b => b.Start <= now && now < b.End
+                && (b.Machine == null || b.Machine == machine)
+                && (b.BetResource == null || b.BetResource == betResource));
         }
     }
 }
