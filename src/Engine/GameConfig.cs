@@ -45,6 +45,7 @@ namespace Engine
         public Dictionary<string, int> Experiments { get; set; } = new Dictionary<string, int>();
         public List<Goal> Achievements { get; set; } = new List<Goal>();
         public List<Goal> Quests { get; set; } = new List<Goal>();
+        public List<SlotMachineConfig> Machines { get; set; } = new List<SlotMachineConfig>();
 
         /// <summary>
         /// The bets open at the given level, lowest first.
