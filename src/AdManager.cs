@@ -17,7 +17,19 @@ public class AdManager
 
     public bool WaitingForPostBonusAd { get; set; }
 
-    public static AdManager Instance { get; set; }
+    private static AdManager instance;
+
+    public static AdManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new AdManager();
+            }
+            return instance;
+        }
+    }
 
     public string LastSalePlacement { get; set; }
 

@@ -21,8 +21,20 @@ public static class DateTimeExtensions
 
 public static class TransformExtensions
 {
+    /// <summary>
+    /// The first descendant of that name, searched depth first, inactive ones included.
+    /// </summary>
     public static Transform FindChildIncludingDeactivated(this Transform transform, string name)
     {
-        return default;
+        for (int i = 0; i < transform.GetChildCount(); i++)
+        {
+            Transform child = transform.GetChild(i);
+            Transform found = child.name == name ? child : child.FindChildIncludingDeactivated(name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
     }
 }

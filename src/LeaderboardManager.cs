@@ -5,7 +5,19 @@ public class LeaderboardManager
         return default;
     }
 
-    public static LeaderboardManager Instance { get; set; }
+    private static LeaderboardManager instance;
+
+    public static LeaderboardManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new LeaderboardManager();
+            }
+            return instance;
+        }
+    }
 
     public void Init()
     {

@@ -1,29 +1,44 @@
 using System.Collections;
-using UnityEngine;
 using Engine;
+using UnityEngine;
 
+/// <summary>
+/// Downloads a remote lobby's background bundle from the content server, or takes it from the cache.
+/// </summary>
 public class LobbyLoader
 {
-    public bool IsCached()
+    private readonly LobbyConfig config;
+
+    public LobbyLoader(LobbyConfig config)
     {
-        return default;
+        this.config = config;
     }
 
-    public GameObject LobbyBG { get; set; }
+    public WWW Request { get; private set; }
 
-    public IEnumerator Load()
-    {
-        return default;
-    }
-
-    public LobbyLoader(LobbyConfig lobbyConfig)
-    {
-    }
+    public GameObject LobbyBG { get; private set; }
 
     public string GetAssetUrl()
     {
-        return default;
+        return PlatformConstants.S3_BASE + "/Content/" + PlatformConstants.GAME_VERSION + "/Android/" + config.Filename;
     }
 
-    public WWW Request { get; set; }
+    public bool IsCached()
+    {
+        return Caching.IsVersionCached(GetAssetUrl(), config.Version);
+    }
+
+    public IEnumerator Load()
+    {
+        Request = WWW.LoadFromCacheOrDownload(GetAssetUrl(), config.Version);
+        yield return Request;
+        if (Request.error == null && Request.assetBundle != null)
+        {
+            LobbyBG = Request.assetBundle.mainAsset as GameObject;
+        }
+        else
+        {
+            Debug.Log("Could not load the lobby background " + GetAssetUrl() + ": " + Request.error);
+        }
+    }
 }

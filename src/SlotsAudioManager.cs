@@ -8,7 +8,19 @@ public class SlotsAudioManager
         return default;
     }
 
-    public static SlotsAudioManager Instance { get; set; }
+    private static SlotsAudioManager instance;
+
+    public static SlotsAudioManager Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new SlotsAudioManager();
+            }
+            return instance;
+        }
+    }
 
     public void PlayFromSet(List<string> strings)
     {

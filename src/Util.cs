@@ -1,7 +1,10 @@
 public static class Util
 {
+    /// <summary>
+    /// The platform that cross promotions are chosen for.
+    /// </summary>
     public static string GetPromoPlatform()
     {
-        return default;
+        return "Android";
     }
 }

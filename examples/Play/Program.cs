@@ -9,6 +9,7 @@ public static class Program
     public static void Main()
     {
         Scenes.Register();
+        Player.LoadScene("LobbyLoader");
         string line;
         while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -1,4 +1,5 @@
 // The scenes and prefabs that the Unity editor would hold, built as objects with the fields a scene sets.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Scenes
@@ -6,6 +7,55 @@ public static class Scenes
     public static void Register()
     {
         Player.RegisterScene("CardTest", CardTest);
+        Player.RegisterScene("LobbyLoader", LobbyLoader);
+        Player.RegisterScene("Lobby1", Lobby1);
+    }
+
+    private static GameObject Make(string name, Transform parent = null, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent;
+        go.SetActive(active);
+        return go;
+    }
+
+    private static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
+    {
+        return Make(name, parent, active).AddComponent<T>();
+    }
+
+    private static tk2dSprite Sprite(string name, Transform parent, string sprite)
+    {
+        tk2dSprite s = Add<tk2dSprite>(name, parent);
+        s.SetSprite(sprite);
+        return s;
+    }
+
+    private static tk2dTextMesh Text(string name, Transform parent, string text = "")
+    {
+        tk2dTextMesh t = Add<tk2dTextMesh>(name, parent);
+        t.text = text;
+        return t;
+    }
+
+    /// <summary>
+    /// A button: a tk2dUIItem with its sprite and, when given, a label.
+    /// </summary>
+    private static tk2dUIItem Button(string name, Transform parent, string sprite, string label = null, bool active = true)
+    {
+        tk2dUIItem button = Add<tk2dUIItem>(name, parent, active);
+        Sprite(name + "Sprite", button.transform, sprite);
+        if (label != null)
+        {
+            Text(name + "Label", button.transform, label);
+        }
+        return button;
+    }
+
+    private static T Prefab<T>(T component) where T : Component
+    {
+        Player.RegisterPrefab(component.name, component.gameObject);
+        return component;
     }
 
     private static void CardTest()
@@ -16,5 +66,88 @@ public static class Scenes
         card.FaceSprite = "card_ace_spades";
         card.BackSprite = "card_back";
         go.AddComponent<CardTest>().Card = card;
+    }
+
+    private static void LobbyLoader()
+    {
+        PreLobbyLogic logic = Add<PreLobbyLogic>("PreLobby");
+        logic.LobbyCards = tk2dSpriteCollectionData.CreateFromTexture(new Texture2D(1, 1), tk2dSpriteCollectionSize.Default(),
+            new string[] { "GoldRush", "PharaohsTomb", "LuckySevens" }, new Rect[0], new Vector2[0]);
+        Text("Loading", null, "Loading...").Commit();
+        if (Resources.Load("HighRollerTransition") == null)
+        {
+            Prefab(Sprite("HighRollerTransition", null, "highroller_transition"));
+            Prefab(Sprite("Lobby2BG", null, "lobby2_background"));
+        }
+    }
+
+    private static void Lobby1()
+    {
+        UILogic ui = Add<UILogic>("UI");
+        ui.Camera = Add<Camera>("UICamera", ui.transform);
+        ui.RedeemedCreditsDialog = Add<RedeemedCreditsDialog>("RedeemedCreditsDialog", ui.transform, false);
+        ui.WatchToEarnDialog = Add<WatchToEarnDialog>("WatchToEarnDialog", ui.transform, false);
+
+        LobbyLogic lobby = Add<LobbyLogic>("Lobby");
+        Transform root = lobby.transform;
+        lobby.LevelUI = Add<LobbyLevelUI>("LevelUI", root);
+        lobby.LevelUI.LevelText = Text("Level", lobby.LevelUI.transform);
+        lobby.LevelUI.ExpText = Text("Exp", lobby.LevelUI.transform);
+        lobby.CreditsText = Text("Credits", root);
+        lobby.Cards = new List<MapCard>();
+
+        MapCard card = Prefab(Add<MapCard>("MapCard"));
+        card.gameObject.AddComponent<tk2dUIItem>();
+        card.gameObject.AddComponent<tk2dSprite>().SetSprite("map_card");
+        card.HeaderSprite = Sprite("Header", card.transform, "card_header");
+        card.DescriptionText = Text("Description", card.transform);
+        card.DownloadBar = Add<tk2dUIProgressBar>("DownloadBar", card.transform, false);
+        lobby.MapCardPrefab = card;
+        lobby.MapDotPrefab = Prefab(Add<MapDot>("MapDot"));
+        lobby.MapDotPrefab.gameObject.AddComponent<tk2dSprite>().SetSprite("map_dot");
+        lobby.NextLobbyButton = Prefab(Button("NextLobbyButton", null, "button_next_lobby"));
+        Add<tk2dUIProgressBar>("ProgressBar", lobby.NextLobbyButton.transform, false);
+        lobby.LastLobbyButton = Prefab(Button("LastLobbyButton", null, "button_last_lobby"));
+        Add<tk2dUIProgressBar>("ProgressBar", lobby.LastLobbyButton.transform, false);
+        lobby.FlyupTextPrefab = Prefab(Add<FlyupText>("FlyupText"));
+        lobby.FlyupTextPrefab.Text = lobby.FlyupTextPrefab.gameObject.AddComponent<tk2dTextMesh>();
+
+        lobby.MapContent = Make("MapContent", root);
+        lobby.MapBG = Make("MapBG", root);
+        for (int i = 0; i < 3; i++)
+        {
+            Sprite("MapBG" + i, lobby.MapBG.transform, "map_bg_" + i).transform.position = new Vector3(0f, 0f, 500f * i);
+        }
+        MovingBarrel barrel = Add<MovingBarrel>("Barrel", lobby.MapBG.transform);
+        barrel.gameObject.AddComponent<tk2dSprite>().SetSprite("barrel");
+        barrel.Moving = true;
+        barrel.LeftDirection = true;
+        lobby.MapScroll = Add<tk2dUIScrollableArea>("MapScroll", root);
+        lobby.CrossPromoSprite = Add<tk2dUIItem>("CrossPromo", root, false);
+        lobby.CrossPromoSprite.gameObject.AddComponent<tk2dSprite>();
+
+        lobby.PurchaseButton = Button("PurchaseButton", root, "button_purchase");
+        lobby.CollectButton = Button("CollectButton", root, "button_bonus_disabled", "");
+        lobby.WatchButton = Button("WatchButton", root, "button_watch", "", false);
+        lobby.HighRollerButton = Button("HighRollerButton", root, "highroller_locked");
+        lobby.OffersButton = Button("OffersButton", root, "button_offers");
+        lobby.EarnButtonNotif = Add<NotifJewel>("EarnNotif", lobby.OffersButton.transform, false);
+        Sprite("EarnNotifSprite", lobby.EarnButtonNotif.transform, "notif_jewel");
+        lobby.LeaderboardButton = Button("LeaderboardButton", root, "button_leaderboard");
+        lobby.Music = Add<AudioSource>("Music", root);
+        lobby.LoadTarget = Add<LoadTarget>("LoadTarget");
+
+        lobby.ModalBG = Make("ModalBG", root, false);
+        lobby.CoinEmitter = Add<DooberEmitter>("CoinEmitter", root);
+        lobby.CoinEmitter.DooberPrefab = Prefab(Add<tk2dSprite>("Coin")).gameObject;
+        lobby.PurchaseDialog = Add<PurchaseDialog>("Store", root);
+        lobby.NetworkIssuesDialog = Add<NetworkIssuesDialog>("NetworkIssuesDialog", root, false);
+        lobby.NetworkIssuesDialog.CloseButton = Button("NetworkIssuesOK", lobby.NetworkIssuesDialog.transform, "button_ok");
+        Text("NetworkIssuesText", lobby.NetworkIssuesDialog.transform, "Network issues: the machine could not be downloaded.");
+        lobby.GenericTextDialog = Add<GenericTextDialog>("GenericTextDialog", root, false);
+        lobby.GenericTextDialog.Text = Text("GenericText", lobby.GenericTextDialog.transform);
+        lobby.GenericTextDialog.CloseButton = Button("GenericTextOK", lobby.GenericTextDialog.transform, "button_ok");
+        lobby.ModNotif = Add<UserModNotif>("UserModNotif", root, false);
+        lobby.ModNotif.Text = Text("UserModText", lobby.ModNotif.transform);
     }
 }

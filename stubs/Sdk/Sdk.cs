@@ -65,7 +65,9 @@ public class Amplitude
 
     public void logRevenue(string productId, int quantity, double price) => SdkLog.Record(Events, "Amplitude", "logRevenue", productId, quantity, price);
 
-    public void setUserProperties(Dictionary<string, object> properties) => SdkLog.Record(Events, "Amplitude", "setUserProperties", properties);
+    public static Dictionary<string, object> UserProperties { get; private set; }
+
+    public void setUserProperties(Dictionary<string, object> properties) => UserProperties = properties;
 }
 
 public static class Adjust

@@ -55,7 +55,7 @@ namespace UnityEngine
         // A file Resources/PATH.* in the output folder (.bytes first), else a registered prefab, else a blank clip for Audio/.
         public static Object Load(string path)
         {
-            var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
+            var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => !f.EndsWith(".bytes")).FirstOrDefault() : null;
             if (file != null)
             {
@@ -138,6 +138,8 @@ namespace UnityEngine
     public static class Random
     {
         static readonly System.Random random = new System.Random();
+
+        public static float value => (float)random.NextDouble();
 
         public static Vector3 insideUnitSphere
         {
