@@ -17,9 +17,29 @@ public class GameStateMachine
         }
     }
 
+    private GameLogic game;
+
     public GameState CurrentState { get; private set; } = new InitLoadingGameState();
 
-    public GameLogic Game { get; set; }
+    /// <summary>
+    /// The machine being played; its way back to the lobby goes through here.
+    /// </summary>
+    public GameLogic Game
+    {
+        get
+        {
+            return game;
+        }
+        set
+        {
+            game = value;
+            game.OnGotoLobby += (sender, e) =>
+            {
+                TransitionTo(new LobbyGameState());
+                value.LoadLobby();
+            };
+        }
+    }
 
     public LobbyLogic Lobby { get; set; }
 
@@ -32,10 +52,11 @@ public class GameStateMachine
 public class GameState
 {
     /// <summary>
-    /// Called once the screen that the state led to has loaded.
+    /// Called once the machine that the state led to has loaded: the machine's screen is ready.
     /// </summary>
     public virtual void TransitionComplete()
     {
+        GameStateMachine.Instance.Game.RaiseTransitionComplete();
     }
 }
 

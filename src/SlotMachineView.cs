@@ -3,8 +3,18 @@ using System.Collections.Generic;
 using UnityEngine;
 using Engine;
 
+/// <summary>
+/// A slot screen: the machine's reels, its state machine and the animations that the states show.
+/// </summary>
 public class SlotMachineView : ScreenBehavior
 {
+    public string MachineName;
+
+    /// <summary>
+    /// The free-spin screen spins by itself while the user has free spins.
+    /// </summary>
+    public bool FreeSpins;
+
     public bool DragModeEnabled { get; set; }
 
     public event EventHandler OnAnimationComplete;
@@ -20,7 +30,13 @@ public class SlotMachineView : ScreenBehavior
         return default;
     }
 
-    public SlotMachineConfig Config { get; set; }
+    public SlotMachineConfig Config
+    {
+        get
+        {
+            return GameConfig.Instance.Machines.Find(m => m.Name == MachineName);
+        }
+    }
 
     public Transform DooberTarget { get; set; }
 
@@ -44,8 +60,19 @@ public class SlotMachineView : ScreenBehavior
     {
     }
 
+    private void Awake()
+    {
+        SlotsStateMachine machine = FreeSpins ? new AutoSpinSlotsStateMachine() : new SlotsStateMachine();
+        machine.View = this;
+        StateMachine = machine;
+    }
+
     public void RaiseAnimationComplete()
     {
+        if (OnAnimationComplete != null)
+        {
+            OnAnimationComplete(this, EventArgs.Empty);
+        }
     }
 
     public void RaiseBonusRound()
@@ -58,6 +85,10 @@ public class SlotMachineView : ScreenBehavior
 
     public void RaiseClearAnimations()
     {
+        if (OnClearAnimations != null)
+        {
+            OnClearAnimations(this, EventArgs.Empty);
+        }
     }
 
     public void RaiseFreeSpin()
@@ -74,6 +105,10 @@ public class SlotMachineView : ScreenBehavior
 
     public void ShowAllPaylines()
     {
+        for (int i = 0; i < Config.Paylines.Count; i++)
+        {
+            Debug.Log("Payline " + (i + 1) + ": " + string.Join(" ", Config.Paylines[i]));
+        }
     }
 
     public void Spin()

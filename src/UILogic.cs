@@ -2,88 +2,218 @@ using System;
 using UnityEngine;
 using Engine;
 
+/// <summary>
+/// The on-screen interface of the lobby and of a machine: the HUD's texts and buttons, which it
+/// turns into events for GameLogic, and the dialogs that it holds.
+/// </summary>
 public class UILogic : MonoBehaviour
 {
     public event Action OnDialogBlockComplete;
-
     public event Action OnDisplayingHelp;
-
     public event Action OnDoubleOrNothing;
-
     public event Action OnLevelUpDialogClosed;
-
     public event Action OnQuestCompleteDialogOpen;
-
     public event Action OnShakeScreen;
-
     public event Action OnSoundSettingsChanged;
-
     public event Action OnUIAddBet;
-
     public event Action OnUIMenuClicked;
-
     public event Action OnUIQuestsClicked;
-
     public event Action OnUISpin;
-
     public event Action OnUISpin_Down;
-
     public event Action OnUISpin_Up;
-
     public event Action OnUISubBet;
-
     public event Action OnUITransitionConfirm;
-
     public event Action<float> OnMusicPlayed;
-
     public event Action<string, string> OnJumpToMachine;
-
     public event Action<string> OnRewardRedeemed;
+    public event EventHandler OnGotoLobby;
 
-    public bool HasDialogBlock()
-    {
-        return default;
-    }
+    public GameObject Hud;
+    public tk2dTextMesh CreditsText;
+    public tk2dTextMesh WinText;
+    public tk2dTextMesh BetText;
+    public tk2dTextMesh ExpText;
+    public tk2dTextMesh NotifText;
+    public tk2dTextMesh LargeNotifText;
+    public tk2dTextMesh BetReminderText;
+    public tk2dUIItem SpinButton;
+    public tk2dUIItem BetUpButton;
+    public tk2dUIItem BetDownButton;
+    public tk2dUIItem MenuButton;
+    public tk2dUIItem QuestsButton;
+    public tk2dUIItem LobbyButton;
+    public tk2dUIItem MenuCloseButton;
+    public tk2dUIItem SoundButton;
 
-    public bool TryRateAppFlow(double amount)
-    {
-        return default;
-    }
+    private double bet;
+    private float betReminderEnd;
+
+    public Camera Camera { get; set; }
+    public Camera FlipCamera { get; set; }
+    public GameObject FreeSpinSummaryDialog { get; set; }
+    public GameObject TransitionDialog { get; set; }
+    public HelpDialog HelpDialog { get; set; }
+    public LevelUI LevelUI { get; set; }
+    public MenuDialog MenuDialog { get; set; }
+    public PurchaseDialog PurchaseDialog { get; set; }
+    public RateAppFlow RateAppFlow { get; set; }
+    public RedeemedCreditsDialog RedeemedCreditsDialog { get; set; }
+    public WatchToEarnDialog WatchToEarnDialog { get; set; }
+
+    /// <summary>
+    /// Anything but Off keeps the HUD's buttons from acting.
+    /// </summary>
+    public ModalMode Modal { get; set; }
 
     public bool UIAdjustmentsAllowed { get; set; }
 
-    public Camera Camera { get; set; }
+    public double Bet
+    {
+        get
+        {
+            return bet;
+        }
+        set
+        {
+            bet = value;
+            Show(BetText, value.ToString());
+        }
+    }
 
-    public Camera FlipCamera { get; set; }
+    private void Awake()
+    {
+        if (SpinButton != null)
+        {
+            SpinButton.OnDown += () => Raise(OnUISpin_Down);
+            SpinButton.OnUp += () => Raise(OnUISpin_Up);
+            BetUpButton.OnClick += () => Raise(OnUIAddBet);
+            BetDownButton.OnClick += () => Raise(OnUISubBet);
+            MenuButton.OnClick += () => Raise(OnUIMenuClicked);
+            QuestsButton.OnClick += () => Raise(OnUIQuestsClicked);
+        }
+        if (MenuDialog == null)
+        {
+            return;
+        }
+        LobbyButton.OnClick += () =>
+        {
+            MenuDialog.gameObject.SetActive(false);
+            if (OnGotoLobby != null)
+            {
+                OnGotoLobby(this, EventArgs.Empty);
+            }
+        };
+        MenuCloseButton.OnClick += () =>
+        {
+            MenuDialog.gameObject.SetActive(false);
+            Modal = ModalMode.Off;
+        };
+        SoundButton.OnClick += () =>
+        {
+            UserManager.Instance.User.MuteMusic = !UserManager.Instance.User.MuteMusic;
+            if (OnSoundSettingsChanged != null)
+            {
+                OnSoundSettingsChanged();
+            }
+        };
+    }
 
-    public double Bet { get; set; }
+    private void Update()
+    {
+        if (BetReminderText != null && Time.time >= betReminderEnd)
+        {
+            BetReminderText.gameObject.SetActive(false);
+        }
+    }
 
-    public event EventHandler OnGotoLobby;
+    /// <summary>
+    /// A HUD button acts only while no dialog holds the screen.
+    /// </summary>
+    private void Raise(Action action)
+    {
+        if (Modal == ModalMode.Off && action != null)
+        {
+            action();
+        }
+    }
 
-    public GameObject FreeSpinSummaryDialog { get; set; }
-
-    public GameObject TransitionDialog { get; set; }
-
-    public HelpDialog HelpDialog { get; set; }
-
-    public LevelUI LevelUI { get; set; }
-
-    public MenuDialog MenuDialog { get; set; }
-
-    public ModalMode Modal { get; set; }
-
-    public PurchaseDialog PurchaseDialog { get; set; }
-
-    public RateAppFlow RateAppFlow { get; set; }
-
-    public RedeemedCreditsDialog RedeemedCreditsDialog { get; set; }
+    private static void Show(tk2dTextMesh text, string value)
+    {
+        if (text != null)
+        {
+            text.text = value;
+            text.Commit();
+        }
+    }
 
     public void ActivateUI()
     {
+        Hud.SetActive(true);
     }
 
-    public void AdjustForAspectRatio(bool flag)
+    public void DeactivateUI()
     {
+        Hud.SetActive(false);
+    }
+
+    /// <summary>
+    /// On a tablet's squarer screen the HUD is drawn a little smaller.
+    /// </summary>
+    public void AdjustForAspectRatio(bool tablet)
+    {
+        float scale = tablet ? 0.85f : 1f;
+        Hud.transform.localScale = new Vector3(scale, scale, 1f);
+    }
+
+    public bool HasDialogBlock()
+    {
+        return false;
+    }
+
+    public void UpdateCredits(double credits, bool instant)
+    {
+        Show(CreditsText, string.Format("{0:#,###0}", credits));
+    }
+
+    public void UpdateWin(double win, bool instant, bool reset)
+    {
+        Show(WinText, string.Format("{0:#,###0}", win));
+    }
+
+    public void UpdateExp(double exp, bool instant)
+    {
+        Show(ExpText, "Level " + UserManager.Instance.User.Level.LevelNum + ", " + exp + " XP");
+    }
+
+    public void UpdateNotif(string notif)
+    {
+        Show(NotifText, notif);
+    }
+
+    /// <summary>
+    /// A large message across the screen; null takes it away.
+    /// </summary>
+    public void UpdateLargeNotif(string notif)
+    {
+        LargeNotifText.gameObject.SetActive(notif != null);
+        Show(LargeNotifText, notif);
+    }
+
+    public void SetLargeNotifLocation(float y)
+    {
+        Vector3 position = LargeNotifText.transform.localPosition;
+        position.y = y;
+        LargeNotifText.transform.localPosition = position;
+    }
+
+    /// <summary>
+    /// Shows the bet for two seconds.
+    /// </summary>
+    public void ShowBetReminder()
+    {
+        betReminderEnd = Time.time + 2f;
+        BetReminderText.gameObject.SetActive(true);
+        Show(BetReminderText, "Betting " + bet + " credits");
     }
 
     public void CancelBigWin()
@@ -98,15 +228,7 @@ public class UILogic : MonoBehaviour
     {
     }
 
-    public void DeactivateUI()
-    {
-    }
-
     public void DisplayFreeSpinDialog(double amount)
-    {
-    }
-
-    public void SetLargeNotifLocation(float time)
     {
     }
 
@@ -114,43 +236,22 @@ public class UILogic : MonoBehaviour
     {
     }
 
-    public void ShowBetReminder()
-    {
-    }
-
     public void StartReenableSleep()
     {
     }
 
-    public void ToggleDoubleOrNothing(bool flag)
+    public void ToggleDoubleOrNothing(bool visible)
     {
     }
 
-    public void ToggleWatchToEarn(bool flag)
+    public void ToggleWatchToEarn(bool visible)
     {
     }
 
-    public void UpdateCredits(double amount, bool flag)
+    public bool TryRateAppFlow(double winMultiplier)
     {
+        return false;
     }
-
-    public void UpdateExp(double amount, bool flag)
-    {
-    }
-
-    public void UpdateLargeNotif(string name)
-    {
-    }
-
-    public void UpdateNotif(string name)
-    {
-    }
-
-    public void UpdateWin(double amount, bool flag, bool flag2)
-    {
-    }
-
-    public WatchToEarnDialog WatchToEarnDialog { get; set; }
 }
 
 public enum ModalMode

@@ -9,6 +9,7 @@ public static class Scenes
         Player.RegisterScene("CardTest", CardTest);
         Player.RegisterScene("LobbyLoader", LobbyLoader);
         Player.RegisterScene("Lobby1", Lobby1);
+        Player.RegisterScene("Slot", Slot);
     }
 
     private static GameObject Make(string name, Transform parent = null, bool active = true)
@@ -149,5 +150,84 @@ public static class Scenes
         lobby.GenericTextDialog.CloseButton = Button("GenericTextOK", lobby.GenericTextDialog.transform, "button_ok");
         lobby.ModNotif = Add<UserModNotif>("UserModNotif", root, false);
         lobby.ModNotif.Text = Text("UserModText", lobby.ModNotif.transform);
+    }
+
+    private static void Slot()
+    {
+        if (Resources.Load("ChineseGardenMachine") == null)
+        {
+            foreach (string name in new string[] { "GoldRush", "PharaohsTomb", "LuckySevens" })
+            {
+                Player.RegisterPrefab("Machines/" + name + "/" + name + "Machine", Machine(name));
+            }
+            Player.RegisterPrefab("ChineseGardenMachine", Machine("ChineseGarden"));
+        }
+        SlotLoader loader = Add<SlotLoader>("SlotLoader");
+        loader.Progress = Add<tk2dUIProgressBar>("LoadProgress", loader.transform);
+        loader.LoadCam = Add<Camera>("LoadCamera", loader.transform);
+        loader.DoubleOrNothingPrefab = Prefab(Add<DoubleOrNothingView>("DoubleOrNothing"));
+        loader.DoubleOrNothingPrefab.ScreenType = "DoubleOrNothing";
+        loader.ReelPrefab = Make("Reel");
+        Player.RegisterPrefab("Reel", loader.ReelPrefab);
+        loader.HelpPrefab = Prefab(Add<HelpDialog>("HelpDialog"));
+        loader.HelpPrefab.PlayButton = Button("HelpPlay", loader.HelpPrefab.transform, "button_play");
+        Text("HelpText", loader.HelpPrefab.transform, "Line up three or more symbols from the left on a payline to win.");
+    }
+
+    /// <summary>
+    /// A machine as the editor holds it: GameLogic with its screens, the background and the HUD.
+    /// </summary>
+    private static GameObject Machine(string name)
+    {
+        GameObject machine = Make(name + "Machine");
+        GameLogic logic = Add<GameLogic>("GameLogic", machine.transform);
+        SlotMachineView main = Add<SlotMachineView>("MainSlot", machine.transform);
+        main.MachineName = name;
+        main.ScreenType = "Slot";
+        SlotMachineView free = Add<SlotMachineView>("FreeSpinSlot", machine.transform);
+        free.MachineName = name;
+        free.ScreenType = "FreeSpin";
+        free.FreeSpins = true;
+        PachinkoBonusView bonus = Add<PachinkoBonusView>("Bonus", machine.transform);
+        bonus.ScreenType = "Bonus";
+        logic.MainSlot = main;
+        logic.FreeSpinSlot = free;
+        logic.Bonus = bonus;
+        logic.Screens = new ScreenBehavior[] { main, free, bonus, null };
+        logic.LargeNotifPosition = 120f;
+        logic.Background = Add<BGManager>("Background", machine.transform);
+        logic.Background.Background = logic.Background.gameObject.AddComponent<tk2dSprite>();
+        logic.Background.Music = logic.Background.gameObject.AddComponent<AudioSource>();
+
+        UILogic ui = Add<UILogic>("UI", machine.transform);
+        ui.Camera = Add<Camera>("UICamera", ui.transform);
+        ui.FlipCamera = Add<Camera>("FlipCamera", ui.transform);
+        ui.Hud = Make("Hud", ui.transform);
+        Transform hud = ui.Hud.transform;
+        ui.CreditsText = Text("Credits", hud);
+        ui.WinText = Text("Win", hud);
+        ui.BetText = Text("Bet", hud);
+        ui.ExpText = Text("Exp", hud);
+        ui.NotifText = Text("Notif", hud);
+        ui.LargeNotifText = Add<tk2dTextMesh>("LargeNotif", hud, false);
+        ui.BetReminderText = Add<tk2dTextMesh>("BetReminder", hud, false);
+        ui.SpinButton = Button("SpinButton", hud, "slotmachine_button_spin");
+        ui.BetUpButton = Button("BetUpButton", hud, "button_bet_up");
+        ui.BetDownButton = Button("BetDownButton", hud, "button_bet_down");
+        ui.MenuButton = Button("MenuButton", hud, "button_menu");
+        ui.QuestsButton = Button("QuestsButton", hud, "button_quests");
+        ui.LevelUI = Add<LevelUI>("LevelUI", hud);
+        ui.LevelUI.Diamonds = Make("Diamonds", ui.LevelUI.transform).transform;
+        ui.MenuDialog = Add<MenuDialog>("MenuDialog", ui.transform, false);
+        ui.LobbyButton = Button("LobbyButton", ui.MenuDialog.transform, "button_lobby");
+        ui.SoundButton = Button("SoundButton", ui.MenuDialog.transform, "button_sound");
+        ui.MenuCloseButton = Button("MenuCloseButton", ui.MenuDialog.transform, "button_close");
+        ui.RateAppFlow = Add<RateAppFlow>("RateAppFlow", ui.transform);
+        ui.TransitionDialog = Make("TransitionDialog", ui.transform, false);
+        ui.FreeSpinSummaryDialog = Make("FreeSpinSummaryDialog", ui.transform, false);
+        ui.PurchaseDialog = Add<PurchaseDialog>("Store", ui.transform);
+        ui.RedeemedCreditsDialog = Add<RedeemedCreditsDialog>("RedeemedCreditsDialog", ui.transform, false);
+        ui.WatchToEarnDialog = Add<WatchToEarnDialog>("WatchToEarnDialog", ui.transform, false);
+        return machine;
     }
 }

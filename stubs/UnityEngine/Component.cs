@@ -219,6 +219,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume { get; set; } = 1f;
+
+        public void PlayOneShot(AudioClip clip, float volumeScale) => Player.Print("[sound] " + clip.name);
     }
 
     public class Collider2D : Component

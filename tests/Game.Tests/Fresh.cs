@@ -38,4 +38,16 @@ public static class Fresh
         Player.Wait(0.5f);
         return (LobbyLogic)UnityEngine.Object.FindObjectOfType(typeof(LobbyLogic));
     }
+
+    /// <summary>
+    /// From the lobby, taps the machine's card and then the help dialog's play button.
+    /// </summary>
+    public static GameLogic StartMachine(string name)
+    {
+        StartGame();
+        Player.Tap(name);
+        Player.Wait(2f);
+        Player.Tap("HelpPlay");
+        return (GameLogic)UnityEngine.Object.FindObjectOfType(typeof(GameLogic));
+    }
 }
