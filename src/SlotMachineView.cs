@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Engine;
 
@@ -15,20 +16,24 @@ public class SlotMachineView : ScreenBehavior
     /// </summary>
     public bool FreeSpins;
 
-    public bool DragModeEnabled { get; set; }
+    public SymbolView SymbolViewPrefab;
+    public SymbolBGEffect EffectPrefab;
 
     public event EventHandler OnAnimationComplete;
-
     public event EventHandler OnClearAnimations;
-
     public event EventHandler OnSpin;
-
     public event EventHandler OnWaitComplete;
 
-    public GameObject TakeSnapshot(Camera camera)
-    {
-        return default;
-    }
+    private SlotMachine slotMachine;
+    private GameObject[] reels;
+    private SymbolView[,] symbols;
+    private SymbolBGEffect[,] effects;
+    private readonly List<KeyValuePair<float, Action>> timers = new List<KeyValuePair<float, Action>>();
+    private float spinTime = 1f;
+
+    public bool DragModeEnabled { get; set; }
+
+    public Transform DooberTarget { get; set; }
 
     public SlotMachineConfig Config
     {
@@ -38,26 +43,16 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
-    public Transform DooberTarget { get; set; }
-
-    public void AddTimerEntry(float time, Action action)
+    public SlotMachine SlotMachine
     {
-    }
-
-    public void BuildEffects()
-    {
-    }
-
-    public void DisplayAnimation(SlotAnimation slotAnimation)
-    {
-    }
-
-    public void PlayBonusSound()
-    {
-    }
-
-    public void PlayFreespinSound()
-    {
+        get
+        {
+            if (slotMachine == null)
+            {
+                slotMachine = new SlotMachine() { Config = Config };
+            }
+            return slotMachine;
+        }
     }
 
     private void Awake()
@@ -65,6 +60,189 @@ public class SlotMachineView : ScreenBehavior
         SlotsStateMachine machine = FreeSpins ? new AutoSpinSlotsStateMachine() : new SlotsStateMachine();
         machine.View = this;
         StateMachine = machine;
+    }
+
+    /// <summary>
+    /// Builds the reels from the machine's ReelPrefab, shows each reel's first symbols and waits
+    /// for a spin.
+    /// </summary>
+    private void Start()
+    {
+        reels = new GameObject[Config.Reels.Count];
+        symbols = new SymbolView[Config.Reels.Count, Config.Rows];
+        Symbol[,] grid = new Symbol[Config.Reels.Count, Config.Rows];
+        for (int x = 0; x < reels.Length; x++)
+        {
+            reels[x] = Instantiate(GameStateMachine.Instance.Game.ReelPrefab) as GameObject;
+            reels[x].name = "Reel" + x;
+            reels[x].transform.parent = transform;
+            reels[x].transform.localPosition = new Vector3(x * 150f, 0f, 0f);
+            for (int y = 0; y < Config.Rows; y++)
+            {
+                grid[x, y] = Config.GetSymbol(Config.Reels[x][y]);
+            }
+        }
+        ShowGrid(grid);
+        StateMachine.TransitionTo(new IdleGameState());
+    }
+
+    private void Update()
+    {
+        foreach (KeyValuePair<float, Action> timer in timers.Where(t => t.Key <= Time.time).ToList())
+        {
+            timers.Remove(timer);
+            timer.Value();
+        }
+    }
+
+    public void AddTimerEntry(float delay, Action action)
+    {
+        timers.Add(new KeyValuePair<float, Action>(Time.time + delay, action));
+    }
+
+    public void Spin()
+    {
+        if (OnSpin != null)
+        {
+            OnSpin(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// Turns the reels for the spin time, then shows where they stopped.
+    /// </summary>
+    public void SpinReels(SpinResult result, Action stopped)
+    {
+        AddTimerEntry(spinTime, () =>
+        {
+            ShowGrid(result.Grid);
+            stopped();
+        });
+    }
+
+    public void SetReelSpinSpeed(float speed)
+    {
+        spinTime = 1f / speed;
+    }
+
+    /// <summary>
+    /// Gives the shown symbols back to the pool and takes views for the new ones.
+    /// </summary>
+    private void ShowGrid(Symbol[,] grid)
+    {
+        for (int x = 0; x < reels.Length; x++)
+        {
+            for (int y = 0; y < Config.Rows; y++)
+            {
+                if (symbols[x, y] != null)
+                {
+                    SymbolViewPool.Instance.ReleaseSymbolView(symbols[x, y]);
+                }
+                SymbolView view = SymbolViewPool.Instance.GetSymbolView(SymbolViewPrefab);
+                view.name = "Reel" + x + "Row" + y;
+                view.transform.parent = reels[x].transform;
+                view.transform.localPosition = new Vector3(0f, -100f * y, 0f);
+                view.CurrentReelIndex = x;
+                view.Symbol = grid[x, y];
+                symbols[x, y] = view;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The shown positions of a symbol.
+    /// </summary>
+    public IEnumerable<SymbolWithPosition> Find(Symbol symbol)
+    {
+        for (int x = 0; x < reels.Length; x++)
+        {
+            for (int y = 0; y < Config.Rows; y++)
+            {
+                if (symbols[x, y].Symbol == symbol)
+                {
+                    yield return new SymbolWithPosition() { x = x, y = y, Symbol = symbol };
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// One effect behind each symbol position, shown behind winning symbols.
+    /// </summary>
+    public void BuildEffects()
+    {
+        effects = new SymbolBGEffect[Config.Reels.Count, Config.Rows];
+        for (int x = 0; x < Config.Reels.Count; x++)
+        {
+            for (int y = 0; y < Config.Rows; y++)
+            {
+                effects[x, y] = Instantiate(EffectPrefab) as SymbolBGEffect;
+                effects[x, y].name = "Effect" + x + y;
+                effects[x, y].transform.parent = transform;
+                effects[x, y].transform.localPosition = new Vector3(x * 150f, -100f * y, 1f);
+            }
+        }
+    }
+
+    public void Highlight(IEnumerable<SymbolWithPosition> positions, float duration)
+    {
+        foreach (SymbolWithPosition position in positions)
+        {
+            effects[position.x, position.y].Display(duration, true, "win_glow");
+        }
+    }
+
+    public void SwapToWild(List<SymbolWithPosition> positions)
+    {
+        Symbol wild = Config.Symbols.Find(s => s.Type == "Wild");
+        foreach (SymbolWithPosition position in positions)
+        {
+            symbols[position.x, position.y].SwappedSymbol = wild;
+        }
+    }
+
+    public void DisplayAnimation(SlotAnimation animation)
+    {
+        animation.Play(this);
+    }
+
+    /// <summary>
+    /// Ends what is showing. The user is saved unless the player skipped the animations.
+    /// </summary>
+    public void StopAnimations(bool userInitiated = false)
+    {
+        foreach (SymbolBGEffect effect in effects)
+        {
+            if (effect.gameObject.activeSelf)
+            {
+                effect.CancelAnimation();
+            }
+        }
+        GameStateMachine.Instance.Game.UI.CancelBigWin();
+        if (!userInitiated)
+        {
+            SaveUser();
+        }
+    }
+
+    public void UpdateStickySymbols(List<StickySymbolBuff> stickies, bool clear, bool animate)
+    {
+        Debug.Log("Sticky symbols: " + stickies.Count);
+    }
+
+    public void SaveUser()
+    {
+        UserManager.Instance.Save(true);
+    }
+
+    public void PlayBonusSound()
+    {
+        SlotsAudioManager.Instance.Play(Resources.Load("Audio/BonusTriggered") as AudioClip);
+    }
+
+    public void PlayFreespinSound()
+    {
+        SlotsAudioManager.Instance.Play(Resources.Load("Audio/FreeSpinTriggered") as AudioClip);
     }
 
     public void RaiseAnimationComplete()
@@ -75,14 +253,6 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
-    public void RaiseBonusRound()
-    {
-    }
-
-    public void RaiseCannotAffordSpin()
-    {
-    }
-
     public void RaiseClearAnimations()
     {
         if (OnClearAnimations != null)
@@ -91,15 +261,16 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
+    public void RaiseCannotAffordSpin()
+    {
+        GameStateMachine.Instance.Game.UI.UpdateNotif("Not enough credits for a bet of " + UserManager.Instance.User.BetAmount);
+    }
+
+    public void RaiseBonusRound()
+    {
+    }
+
     public void RaiseFreeSpin()
-    {
-    }
-
-    public void SaveUser()
-    {
-    }
-
-    public void SetReelSpinSpeed(float time)
     {
     }
 
@@ -111,15 +282,8 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
-    public void Spin()
+    public GameObject TakeSnapshot(Camera camera)
     {
-    }
-
-    public void StopAnimations(bool flag = false)
-    {
-    }
-
-    public void UpdateStickySymbols(List<StickySymbolBuff> stickySymbolBuffs, bool flag, bool flag2)
-    {
+        return default;
     }
 }

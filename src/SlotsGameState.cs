@@ -1,22 +1,72 @@
+using System.Collections.Generic;
 using Engine;
 
+/// <summary>
+/// A step of a slot screen's spin. The state machine hands each state its screen; the rest is
+/// read from there.
+/// </summary>
 public class SlotsGameState
 {
-    public bool Active { get; set; }
-
-    public bool Autospinning { get; set; }
-
-    public GameLogic GameLogic { get; set; }
-
     public ScreenStateMachine StateMachine { get; set; }
 
-    public SlotMachine SlotMachine { get; set; }
+    public SlotMachineView View
+    {
+        get
+        {
+            return (StateMachine as SlotsStateMachine).View;
+        }
+    }
 
-    public SlotMachineView View { get; set; }
+    public SlotMachine SlotMachine
+    {
+        get
+        {
+            return View.SlotMachine;
+        }
+    }
 
-    public Spin LastSpin { get; set; }
+    public Spin LastSpin
+    {
+        get
+        {
+            return (StateMachine as SlotsStateMachine).LastSpin;
+        }
+    }
 
-    public User User { get; set; }
+    public User User
+    {
+        get
+        {
+            return UserManager.Instance.User;
+        }
+    }
+
+    public GameLogic GameLogic
+    {
+        get
+        {
+            return GameStateMachine.Instance.Game;
+        }
+    }
+
+    public bool Autospinning
+    {
+        get
+        {
+            return (StateMachine as SlotsStateMachine).Autospinning;
+        }
+    }
+
+    /// <summary>
+    /// False once the machine has moved on to another state.
+    /// </summary>
+    public bool Active
+    {
+        get
+        {
+            return StateMachine.CurrentState == this;
+        }
+    }
 
     public virtual void EnterState()
     {
@@ -26,8 +76,19 @@ public class SlotsGameState
     {
     }
 
+    /// <summary>
+    /// Spins when the user can pay the bet; otherwise autospin stops and the screen goes idle.
+    /// </summary>
     public void AttemptSpin()
     {
+        if (SlotMachine.CanSpin(User.BetAmount, User))
+        {
+            StateMachine.TransitionTo(new SpinningGameState());
+            return;
+        }
+        (StateMachine as SlotsStateMachine).Autospinning = false;
+        View.RaiseCannotAffordSpin();
+        StateMachine.TransitionTo(new IdleGameState());
     }
 
     public void TriggerDoubleOrNothing()
@@ -35,6 +96,48 @@ public class SlotsGameState
     }
 }
 
+/// <summary>
+/// Waits for the player's spin.
+/// </summary>
 public class IdleGameState : SlotsGameState
 {
+    public override void EnterState()
+    {
+        View.DragModeEnabled = true;
+        View.OnSpin += View_OnSpin;
+    }
+
+    public override void ExitState()
+    {
+        View.OnSpin -= View_OnSpin;
+    }
+
+    private void View_OnSpin(object sender, System.EventArgs e)
+    {
+        AttemptSpin();
+    }
+}
+
+/// <summary>
+/// Takes the bet, spins the machine and turns the reels; when they stop, the spin's animations
+/// begin.
+/// </summary>
+public class SpinningGameState : SlotsGameState
+{
+    public override void EnterState()
+    {
+        double bet = User.BetAmount;
+        (StateMachine as SlotsStateMachine).LastSpin = SlotMachine.Spin(User, bet);
+        User.Stats.SpinCount++;
+        User.Stats.BetCount++;
+        User.Stats.SumBets += bet;
+        User.Stats.HasSpunOnceThisSession = true;
+        double spent;
+        User.Stats.CreditOutflow.TryGetValue(SlotMachine.Config.Name, out spent);
+        User.Stats.CreditOutflow[SlotMachine.Config.Name] = spent + bet;
+        StatsManager.Instance.FTUESpin();
+        GameLogic.UI.UpdateCredits(User.Credits - LastSpin.AllWinnings().SumResource("Credits"), true);
+        View.DragModeEnabled = false;
+        View.SpinReels(LastSpin.Result, () => StateMachine.TransitionTo(new PlayPreBonusCheckAnimationGameState(new List<SlotAnimation>())));
+    }
 }

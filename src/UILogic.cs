@@ -36,6 +36,10 @@ public class UILogic : MonoBehaviour
     public tk2dTextMesh NotifText;
     public tk2dTextMesh LargeNotifText;
     public tk2dTextMesh BetReminderText;
+    public tk2dTextMesh BigWinText;
+    public GameObject LevelUpDialog;
+    public tk2dTextMesh LevelUpText;
+    public tk2dUIItem LevelUpOKButton;
     public tk2dUIItem SpinButton;
     public tk2dUIItem BetUpButton;
     public tk2dUIItem BetDownButton;
@@ -47,6 +51,7 @@ public class UILogic : MonoBehaviour
 
     private double bet;
     private float betReminderEnd;
+    private float reenableSleepAt;
 
     public Camera Camera { get; set; }
     public Camera FlipCamera { get; set; }
@@ -95,6 +100,18 @@ public class UILogic : MonoBehaviour
         {
             return;
         }
+        LevelUpOKButton.OnClick += () =>
+        {
+            LevelUpDialog.SetActive(false);
+            if (OnLevelUpDialogClosed != null)
+            {
+                OnLevelUpDialogClosed();
+            }
+            if (OnDialogBlockComplete != null)
+            {
+                OnDialogBlockComplete();
+            }
+        };
         LobbyButton.OnClick += () =>
         {
             MenuDialog.gameObject.SetActive(false);
@@ -123,6 +140,11 @@ public class UILogic : MonoBehaviour
         if (BetReminderText != null && Time.time >= betReminderEnd)
         {
             BetReminderText.gameObject.SetActive(false);
+        }
+        if (reenableSleepAt > 0f && Time.time >= reenableSleepAt)
+        {
+            reenableSleepAt = 0f;
+            Screen.sleepTimeout = -2;
         }
     }
 
@@ -165,9 +187,12 @@ public class UILogic : MonoBehaviour
         Hud.transform.localScale = new Vector3(scale, scale, 1f);
     }
 
+    /// <summary>
+    /// True while a dialog that the spin's animations must wait for is open.
+    /// </summary>
     public bool HasDialogBlock()
     {
-        return false;
+        return LevelUpDialog.activeSelf;
     }
 
     public void UpdateCredits(double credits, bool instant)
@@ -216,27 +241,53 @@ public class UILogic : MonoBehaviour
         Show(BetReminderText, "Betting " + bet + " credits");
     }
 
+    public void ShowLevelUp(Level level)
+    {
+        LevelUpDialog.SetActive(true);
+        Show(LevelUpText, "Level " + level.LevelNum + "! You get " + level.CreditGrant + " credits.");
+        UpdateCredits(UserManager.Instance.User.Credits, false);
+    }
+
+    public void ShowBigWin(BigWinType type)
+    {
+        if (type != BigWinType.Not)
+        {
+            BigWinText.gameObject.SetActive(true);
+            Show(BigWinText, type.ToString());
+        }
+    }
+
     public void CancelBigWin()
     {
+        BigWinText.gameObject.SetActive(false);
     }
 
     public void CancelReenableSleep()
     {
+        reenableSleepAt = 0f;
+    }
+
+    /// <summary>
+    /// The device may sleep again half a minute after autospin ends.
+    /// </summary>
+    public void StartReenableSleep()
+    {
+        reenableSleepAt = Time.time + 30f;
     }
 
     public void ClearForSpin()
     {
-    }
-
-    public void DisplayFreeSpinDialog(double amount)
-    {
+        UpdateWin(0, true, true);
+        UpdateNotif("");
+        CancelBigWin();
     }
 
     public void SetSpinButtonArt(string name)
     {
+        SpinButton.GetComponentInChildren<tk2dSprite>().SetSprite(name);
     }
 
-    public void StartReenableSleep()
+    public void DisplayFreeSpinDialog(double amount)
     {
     }
 

@@ -156,11 +156,17 @@ public static class Scenes
     {
         if (Resources.Load("ChineseGardenMachine") == null)
         {
+            SymbolView symbol = Prefab(Add<SymbolView>("Symbol"));
+            symbol.Sprite = symbol.gameObject.AddComponent<tk2dSprite>();
+            symbol.ValueText = Text("SymbolValue", symbol.transform);
+            SymbolBGEffect effect = Prefab(Add<SymbolBGEffect>("Effect", null, false));
+            effect.Animation = Add<tk2dSpriteAnimator>("Glow", effect.transform);
+            effect.Animation.gameObject.AddComponent<tk2dSprite>();
             foreach (string name in new string[] { "GoldRush", "PharaohsTomb", "LuckySevens" })
             {
-                Player.RegisterPrefab("Machines/" + name + "/" + name + "Machine", Machine(name));
+                Player.RegisterPrefab("Machines/" + name + "/" + name + "Machine", Machine(name, symbol, effect));
             }
-            Player.RegisterPrefab("ChineseGardenMachine", Machine("ChineseGarden"));
+            Player.RegisterPrefab("ChineseGardenMachine", Machine("ChineseGarden", symbol, effect));
         }
         SlotLoader loader = Add<SlotLoader>("SlotLoader");
         loader.Progress = Add<tk2dUIProgressBar>("LoadProgress", loader.transform);
@@ -177,14 +183,18 @@ public static class Scenes
     /// <summary>
     /// A machine as the editor holds it: GameLogic with its screens, the background and the HUD.
     /// </summary>
-    private static GameObject Machine(string name)
+    private static GameObject Machine(string name, SymbolView symbol, SymbolBGEffect effect)
     {
         GameObject machine = Make(name + "Machine");
         GameLogic logic = Add<GameLogic>("GameLogic", machine.transform);
         SlotMachineView main = Add<SlotMachineView>("MainSlot", machine.transform);
         main.MachineName = name;
         main.ScreenType = "Slot";
+        main.SymbolViewPrefab = symbol;
+        main.EffectPrefab = effect;
         SlotMachineView free = Add<SlotMachineView>("FreeSpinSlot", machine.transform);
+        free.SymbolViewPrefab = symbol;
+        free.EffectPrefab = effect;
         free.MachineName = name;
         free.ScreenType = "FreeSpin";
         free.FreeSpins = true;
@@ -211,6 +221,7 @@ public static class Scenes
         ui.NotifText = Text("Notif", hud);
         ui.LargeNotifText = Add<tk2dTextMesh>("LargeNotif", hud, false);
         ui.BetReminderText = Add<tk2dTextMesh>("BetReminder", hud, false);
+        ui.BigWinText = Add<tk2dTextMesh>("BigWin", hud, false);
         ui.SpinButton = Button("SpinButton", hud, "slotmachine_button_spin");
         ui.BetUpButton = Button("BetUpButton", hud, "button_bet_up");
         ui.BetDownButton = Button("BetDownButton", hud, "button_bet_down");
@@ -222,6 +233,9 @@ public static class Scenes
         ui.LobbyButton = Button("LobbyButton", ui.MenuDialog.transform, "button_lobby");
         ui.SoundButton = Button("SoundButton", ui.MenuDialog.transform, "button_sound");
         ui.MenuCloseButton = Button("MenuCloseButton", ui.MenuDialog.transform, "button_close");
+        ui.LevelUpDialog = Make("LevelUpDialog", ui.transform, false);
+        ui.LevelUpText = Text("LevelUpText", ui.LevelUpDialog.transform);
+        ui.LevelUpOKButton = Button("LevelUpOK", ui.LevelUpDialog.transform, "button_ok");
         ui.RateAppFlow = Add<RateAppFlow>("RateAppFlow", ui.transform);
         ui.TransitionDialog = Make("TransitionDialog", ui.transform, false);
         ui.FreeSpinSummaryDialog = Make("FreeSpinSummaryDialog", ui.transform, false);
