@@ -11,6 +11,7 @@ public class BGManager : MonoBehaviour
     public AudioSource Music;
 
     private float duckEnd;
+    private TransitionDialog transition;
 
     private void Start()
     {
@@ -59,5 +60,29 @@ public class BGManager : MonoBehaviour
             yield return null;
         }
         UpdateSounds();
+    }
+
+    private void ShowBonusTransition(TransitionDialog dialog)
+    {
+        transition = dialog;
+        dialog.gameObject.SetActive(true);
+    }
+
+    private void ShowFreeSpinTransition(TransitionDialog dialog)
+    {
+        ShowBonusTransition(dialog);
+    }
+
+    private void HideTransition()
+    {
+        if (transition != null)
+        {
+            transition.gameObject.SetActive(false);
+        }
+    }
+
+    private void TriggerEffects(TriggerPoint trigger)
+    {
+        SlotsAudioManager.Instance.Play(Resources.Load("Audio/" + trigger) as AudioClip);
     }
 }

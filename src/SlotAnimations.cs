@@ -121,6 +121,11 @@ public class ShowHighRollerUnlockAnimation : SlotAnimation
         Mandatory = true;
         Notif = "The high roller machine is unlocked!";
     }
+
+    public override void Play(SlotMachineView view)
+    {
+        Game.UI.ShowHighRollerUnlock(Config);
+    }
 }
 
 public class ApplyStickySymbolsAnimation : SlotAnimation

@@ -18,6 +18,8 @@ public class SlotMachineView : ScreenBehavior
 
     public SymbolView SymbolViewPrefab;
     public SymbolBGEffect EffectPrefab;
+    public TransitionDialog BonusDialog;
+    public TransitionDialog FreeSpinDialog;
 
     public event EventHandler OnAnimationComplete;
     public event EventHandler OnClearAnimations;
@@ -49,7 +51,7 @@ public class SlotMachineView : ScreenBehavior
         {
             if (slotMachine == null)
             {
-                slotMachine = new SlotMachine() { Config = Config };
+                slotMachine = new SlotMachine() { Config = Config, FreeSpins = FreeSpins };
             }
             return slotMachine;
         }
@@ -60,6 +62,31 @@ public class SlotMachineView : ScreenBehavior
         SlotsStateMachine machine = FreeSpins ? new AutoSpinSlotsStateMachine() : new SlotsStateMachine();
         machine.View = this;
         StateMachine = machine;
+        ((GameLogic)FindObjectOfType(typeof(GameLogic))).TransitionComplete += Game_TransitionComplete;
+    }
+
+    /// <summary>
+    /// Once this screen is shown, the free-spin screen starts spinning, and the main slot ends
+    /// the wait of its state machine.
+    /// </summary>
+    private void Game_TransitionComplete(object sender, EventArgs e)
+    {
+        if (GameStateMachine.Instance.Game.CurrentScreen != this)
+        {
+            return;
+        }
+        if (FreeSpins)
+        {
+            AddTimerEntry(0f, () =>
+            {
+                ((AutoSpinSlotsStateMachine)StateMachine).TotalWinnings = 0;
+                ((SlotsStateMachine)StateMachine).CurrentState.AttemptSpin();
+            });
+        }
+        else if (OnWaitComplete != null)
+        {
+            OnWaitComplete(this, EventArgs.Empty);
+        }
     }
 
     /// <summary>
@@ -261,17 +288,41 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
+    /// <summary>
+    /// On the free-spin screen the spins are spent: the summary goes and the main slot comes back.
+    /// </summary>
     public void RaiseCannotAffordSpin()
     {
-        GameStateMachine.Instance.Game.UI.UpdateNotif("Not enough credits for a bet of " + UserManager.Instance.User.BetAmount);
+        GameLogic game = GameStateMachine.Instance.Game;
+        if (FreeSpins)
+        {
+            game.UI.FreeSpinSummaryDialog.SetActive(false);
+            game.Transition(TransitionTarget.MainSlot, FreeSpinTransition, null);
+            return;
+        }
+        game.UI.UpdateNotif("Not enough credits for a bet of " + UserManager.Instance.User.BetAmount);
+    }
+
+    private TransitionType FreeSpinTransition
+    {
+        get
+        {
+            return (TransitionType)Enum.Parse(typeof(TransitionType), Config.FreespinTransition);
+        }
     }
 
     public void RaiseBonusRound()
     {
+        GameStateMachine.Instance.Game.Transition(TransitionTarget.Bonus, TransitionType.FlashWhite, BonusDialog);
     }
 
+    /// <summary>
+    /// A quick transition starts the free spins without asking.
+    /// </summary>
     public void RaiseFreeSpin()
     {
+        TransitionType type = FreeSpinTransition;
+        GameStateMachine.Instance.Game.Transition(TransitionTarget.FreeSpinSlot, type, type == TransitionType.Quick ? null : FreeSpinDialog);
     }
 
     public void ShowAllPaylines()
@@ -282,8 +333,14 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
+    /// <summary>
+    /// A picture of the screen as the camera sees it, hidden until the flip shows it.
+    /// </summary>
     public GameObject TakeSnapshot(Camera camera)
     {
-        return default;
+        GameObject snapshot = new GameObject(name + "Snapshot");
+        snapshot.AddComponent<tk2dSprite>().SetSprite(UserManager.Instance.CurrentTheme + "_" + ScreenType);
+        snapshot.SetActive(false);
+        return snapshot;
     }
 }

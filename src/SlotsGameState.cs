@@ -91,8 +91,14 @@ public class SlotsGameState
         StateMachine.TransitionTo(new IdleGameState());
     }
 
+    /// <summary>
+    /// Takes the player to double or nothing; the spin goes on once the main slot is back.
+    /// </summary>
     public void TriggerDoubleOrNothing()
     {
+        GameLogic.ToggleDoubleOrNothing(false);
+        StateMachine.TransitionTo(new WaitGameState(new CheckForBigWinAnimationState()));
+        GameLogic.Transition(TransitionTarget.Double, TransitionType.FlashWhiteFast, null);
     }
 }
 
@@ -129,12 +135,15 @@ public class SpinningGameState : SlotsGameState
         double bet = User.BetAmount;
         (StateMachine as SlotsStateMachine).LastSpin = SlotMachine.Spin(User, bet);
         User.Stats.SpinCount++;
-        User.Stats.BetCount++;
-        User.Stats.SumBets += bet;
         User.Stats.HasSpunOnceThisSession = true;
-        double spent;
-        User.Stats.CreditOutflow.TryGetValue(SlotMachine.Config.Name, out spent);
-        User.Stats.CreditOutflow[SlotMachine.Config.Name] = spent + bet;
+        if (!SlotMachine.FreeSpins)
+        {
+            User.Stats.BetCount++;
+            User.Stats.SumBets += bet;
+            double spent;
+            User.Stats.CreditOutflow.TryGetValue(SlotMachine.Config.Name, out spent);
+            User.Stats.CreditOutflow[SlotMachine.Config.Name] = spent + bet;
+        }
         StatsManager.Instance.FTUESpin();
         GameLogic.UI.UpdateCredits(User.Credits - LastSpin.AllWinnings().SumResource("Credits"), true);
         View.DragModeEnabled = false;

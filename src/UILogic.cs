@@ -40,6 +40,15 @@ public class UILogic : MonoBehaviour
     public GameObject LevelUpDialog;
     public tk2dTextMesh LevelUpText;
     public tk2dUIItem LevelUpOKButton;
+    public tk2dUIItem DoubleOrNothingButton;
+    public tk2dUIItem TransitionConfirmButton;
+    public tk2dUIItem ShakeButton;
+    public tk2dTextMesh FreeSpinSummaryText;
+    public GameObject HighRollerDialog;
+    public tk2dUIItem HighRollerPlayButton;
+    public tk2dUIItem HighRollerLaterButton;
+
+    private HighRollerConfig highRoller;
     public tk2dUIItem SpinButton;
     public tk2dUIItem BetUpButton;
     public tk2dUIItem BetDownButton;
@@ -95,11 +104,27 @@ public class UILogic : MonoBehaviour
             BetDownButton.OnClick += () => Raise(OnUISubBet);
             MenuButton.OnClick += () => Raise(OnUIMenuClicked);
             QuestsButton.OnClick += () => Raise(OnUIQuestsClicked);
+            DoubleOrNothingButton.OnClick += () => Raise(OnDoubleOrNothing);
+            ShakeButton.OnClick += () => Raise(OnShakeScreen);
         }
         if (MenuDialog == null)
         {
             return;
         }
+        TransitionConfirmButton.OnClick += () =>
+        {
+            Modal = ModalMode.Off;
+            Raise(OnUITransitionConfirm);
+        };
+        HighRollerPlayButton.OnClick += () =>
+        {
+            HighRollerDialog.SetActive(false);
+            if (OnJumpToMachine != null)
+            {
+                OnJumpToMachine(highRoller.Id, "Local");
+            }
+        };
+        HighRollerLaterButton.OnClick += () => HighRollerDialog.SetActive(false);
         LevelUpOKButton.OnClick += () =>
         {
             LevelUpDialog.SetActive(false);
@@ -149,11 +174,11 @@ public class UILogic : MonoBehaviour
     }
 
     /// <summary>
-    /// A HUD button acts only while no dialog holds the screen.
+    /// A HUD button acts only on a slot screen, while no dialog holds it.
     /// </summary>
     private void Raise(Action action)
     {
-        if (Modal == ModalMode.Off && action != null)
+        if (Modal == ModalMode.Off && action != null && GameStateMachine.Instance.Game.CurrentScreen is SlotMachineView)
         {
             action();
         }
@@ -289,10 +314,22 @@ public class UILogic : MonoBehaviour
 
     public void DisplayFreeSpinDialog(double amount)
     {
+        FreeSpinSummaryDialog.SetActive(true);
+        Show(FreeSpinSummaryText, "Free spins won " + amount + " credits!");
+    }
+
+    /// <summary>
+    /// Offers to play the high-roller machine that the player has just unlocked.
+    /// </summary>
+    public void ShowHighRollerUnlock(HighRollerConfig config)
+    {
+        highRoller = config;
+        HighRollerDialog.SetActive(true);
     }
 
     public void ToggleDoubleOrNothing(bool visible)
     {
+        DoubleOrNothingButton.gameObject.SetActive(visible);
     }
 
     public void ToggleWatchToEarn(bool visible)

@@ -21,6 +21,7 @@ public static class Program
                 case "tap": Player.Tap(arg); break;
                 case "press": Player.Press(arg); break;
                 case "release": Player.Release(arg); break;
+                case "collide": Player.Collide(arg.Split(' ')[0], arg.Split(' ')[1]); break;
                 case "key": Player.Key(Enum.Parse<KeyCode>(arg, true)); break;
                 case "gui": Player.Gui(arg); break;
                 case "wait": Player.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;

@@ -160,6 +160,8 @@ public static class Scenes
             symbol.Sprite = symbol.gameObject.AddComponent<tk2dSprite>();
             symbol.ValueText = Text("SymbolValue", symbol.transform);
             SymbolBGEffect effect = Prefab(Add<SymbolBGEffect>("Effect", null, false));
+            flyup = Prefab(Add<FlyupText>("BallFlyup"));
+            flyup.Text = flyup.gameObject.AddComponent<tk2dTextMesh>();
             effect.Animation = Add<tk2dSpriteAnimator>("Glow", effect.transform);
             effect.Animation.gameObject.AddComponent<tk2dSprite>();
             foreach (string name in new string[] { "GoldRush", "PharaohsTomb", "LuckySevens" })
@@ -171,13 +173,51 @@ public static class Scenes
         SlotLoader loader = Add<SlotLoader>("SlotLoader");
         loader.Progress = Add<tk2dUIProgressBar>("LoadProgress", loader.transform);
         loader.LoadCam = Add<Camera>("LoadCamera", loader.transform);
-        loader.DoubleOrNothingPrefab = Prefab(Add<DoubleOrNothingView>("DoubleOrNothing"));
-        loader.DoubleOrNothingPrefab.ScreenType = "DoubleOrNothing";
+        DoubleOrNothingView doubleView = Prefab(Add<DoubleOrNothingView>("DoubleOrNothing"));
+        doubleView.ScreenType = "DoubleOrNothing";
+        doubleView.DealerCard = Card("DealerCard", doubleView.transform);
+        doubleView.Cards = new PlayingCard[] { Card("Card1", doubleView.transform), Card("Card2", doubleView.transform), Card("Card3", doubleView.transform) };
+        doubleView.ResultText = Text("DoubleResult", doubleView.transform);
+        loader.DoubleOrNothingPrefab = doubleView;
         loader.ReelPrefab = Make("Reel");
         Player.RegisterPrefab("Reel", loader.ReelPrefab);
         loader.HelpPrefab = Prefab(Add<HelpDialog>("HelpDialog"));
         loader.HelpPrefab.PlayButton = Button("HelpPlay", loader.HelpPrefab.transform, "button_play");
         Text("HelpText", loader.HelpPrefab.transform, "Line up three or more symbols from the left on a payline to win.");
+    }
+
+    private static FlyupText flyup;
+
+    private static PlayingCard Card(string name, Transform parent)
+    {
+        PlayingCard card = Add<PlayingCard>(name, parent);
+        card.Sprite = card.gameObject.AddComponent<tk2dSprite>();
+        card.BackSprite = "card_back";
+        card.gameObject.AddComponent<tk2dUIItem>();
+        return card;
+    }
+
+    /// <summary>
+    /// The pachinko board: balls over pegs over buckets with their prizes.
+    /// </summary>
+    private static void Board(PachinkoBonusView bonus)
+    {
+        Transform board = bonus.transform;
+        bonus.Balls = new PachinkoBall[3];
+        for (int i = 0; i < 3; i++)
+        {
+            PachinkoBall ball = Add<PachinkoBall>("Ball" + (i + 1), board);
+            ball.gameObject.AddComponent<tk2dSprite>();
+            ball.gameObject.AddComponent<PachinkoHitSound>();
+            ball.FlyupTextPrefab = flyup;
+            bonus.Balls[i] = ball;
+            Sprite("Peg" + (i + 1), board, "pachinko_peg").gameObject.AddComponent<PachinkoPeg>().gameObject.AddComponent<PachinkoHitSound>();
+            double prize = 100 * (i + 1) * (i + 1);
+            PachinkoBucketArea bucket = Sprite("Bucket" + prize, board, "pachinko_bucket").gameObject.AddComponent<PachinkoBucketArea>();
+            bucket.Prize = prize;
+            bucket.gameObject.AddComponent<Collider2D>().isTrigger = true;
+        }
+        bonus.PrizeText = Text("BonusPrize", board);
     }
 
     /// <summary>
@@ -200,6 +240,12 @@ public static class Scenes
         free.FreeSpins = true;
         PachinkoBonusView bonus = Add<PachinkoBonusView>("Bonus", machine.transform);
         bonus.ScreenType = "Bonus";
+        Board(bonus);
+        PickRewardTransitionDialog pick = Add<PickRewardTransitionDialog>("PickRewardDialog", machine.transform, false);
+        pick.Bonus = bonus;
+        pick.Picks = new tk2dUIItem[] { Button("Pick1", pick.transform, "pick"), Button("Pick2", pick.transform, "pick"), Button("Pick3", pick.transform, "pick") };
+        main.BonusDialog = pick;
+        free.BonusDialog = pick;
         logic.MainSlot = main;
         logic.FreeSpinSlot = free;
         logic.Bonus = bonus;
@@ -237,8 +283,18 @@ public static class Scenes
         ui.LevelUpText = Text("LevelUpText", ui.LevelUpDialog.transform);
         ui.LevelUpOKButton = Button("LevelUpOK", ui.LevelUpDialog.transform, "button_ok");
         ui.RateAppFlow = Add<RateAppFlow>("RateAppFlow", ui.transform);
-        ui.TransitionDialog = Make("TransitionDialog", ui.transform, false);
+        ui.DoubleOrNothingButton = Button("DoubleOrNothingButton", hud, "button_double", null, false);
+        ui.ShakeButton = Button("ShakeButton", hud, "button_shake");
+        main.FreeSpinDialog = Add<TouchToBeginTransitionDialog>("TransitionDialog", ui.transform, false);
+        ui.TransitionDialog = main.FreeSpinDialog.gameObject;
+        Text("TransitionText", ui.TransitionDialog.transform, "Touch to begin your free spins");
+        ui.TransitionConfirmButton = Button("TransitionConfirm", ui.TransitionDialog.transform, "button_begin");
         ui.FreeSpinSummaryDialog = Make("FreeSpinSummaryDialog", ui.transform, false);
+        ui.FreeSpinSummaryText = Text("FreeSpinSummaryText", ui.FreeSpinSummaryDialog.transform);
+        ui.HighRollerDialog = Make("HighRollerDialog", ui.transform, false);
+        Text("HighRollerText", ui.HighRollerDialog.transform, "The high roller machine is unlocked!");
+        ui.HighRollerPlayButton = Button("HighRollerPlay", ui.HighRollerDialog.transform, "button_play");
+        ui.HighRollerLaterButton = Button("HighRollerLater", ui.HighRollerDialog.transform, "button_close");
         ui.PurchaseDialog = Add<PurchaseDialog>("Store", ui.transform);
         ui.RedeemedCreditsDialog = Add<RedeemedCreditsDialog>("RedeemedCreditsDialog", ui.transform, false);
         ui.WatchToEarnDialog = Add<WatchToEarnDialog>("WatchToEarnDialog", ui.transform, false);

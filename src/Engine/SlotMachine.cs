@@ -18,9 +18,14 @@ namespace Engine
 
         public SlotMachineConfig Config { get; set; }
 
+        /// <summary>
+        /// A free spin costs one of the user's free spins and pays as the bet would.
+        /// </summary>
+        public bool FreeSpins { get; set; }
+
         public bool CanSpin(double bet, User user)
         {
-            return user.GetResource(Config.BetResource).Count >= bet;
+            return FreeSpins ? user.GetResource("FreeSpin").Count >= 1 : user.GetResource(Config.BetResource).Count >= bet;
         }
 
         /// <summary>
@@ -29,7 +34,7 @@ namespace Engine
         /// </summary>
         public Spin Spin(User user, double bet)
         {
-            user.GetResource(Config.BetResource).Count -= bet;
+            user.GetResource(FreeSpins ? "FreeSpin" : Config.BetResource).Count -= FreeSpins ? 1 : bet;
 
             int reels = Config.Reels.Count;
             SpinResult result = new SpinResult() { Grid = new Symbol[reels, Config.Rows], SpinExp = Config.ExpPerBet * bet };

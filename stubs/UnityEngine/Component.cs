@@ -225,6 +225,7 @@ namespace UnityEngine
 
     public class Collider2D : Component
     {
+        public bool isTrigger { get; set; }
     }
 
     public class Collision2D

@@ -129,6 +129,30 @@ namespace UnityEngine
             return true;
         }
 
+        // The physics is the engine's part: the host says what touched what. A trigger collider
+        // gets OnTriggerEnter2D, anything else OnCollisionEnter2D, on the first object's scripts.
+        public static bool Collide(string name, string other)
+        {
+            var a = objects.FirstOrDefault(g => g.name == name && g.Shown);
+            var b = objects.FirstOrDefault(g => g.name == other && g.Shown);
+            if (a == null || b == null)
+            {
+                Print("[player] nothing to collide: " + name + ", " + other);
+                return false;
+            }
+            var trigger = b.GetComponent<Collider2D>();
+            if (trigger != null && trigger.isTrigger)
+            {
+                a.transform.SendMessage("OnTriggerEnter2D", trigger, SendMessageOptions.DontRequireReceiver);
+            }
+            else
+            {
+                a.transform.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = b }, SendMessageOptions.DontRequireReceiver);
+            }
+            Frame();
+            return true;
+        }
+
         public static void Key(KeyCode code)
         {
             keys.Add(code);
