@@ -1,10 +1,8 @@
+/// <summary>
+/// The games service's leaderboards.
+/// </summary>
 public class LeaderboardManager
 {
-    public bool CanShowLeaderboard()
-    {
-        return default;
-    }
-
     private static LeaderboardManager instance;
 
     public static LeaderboardManager Instance
@@ -19,15 +17,23 @@ public class LeaderboardManager
         }
     }
 
+    public bool CanShowLeaderboard()
+    {
+        return GamesService.IsSignedIn;
+    }
+
     public void Init()
     {
+        GamesService.SignIn();
     }
 
-    public void ReportScore(int count, string name)
+    public void ShowLeaderboard(string board)
     {
+        GamesService.ShowLeaderboard(board);
     }
 
-    public void ShowLeaderboard(string name)
+    public void ReportScore(int score, string board)
     {
+        GamesService.ReportScore(board, score);
     }
 }

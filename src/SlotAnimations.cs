@@ -269,4 +269,8 @@ public class ShowFreeSpinSummaryDialogAnimation : SlotAnimation
 
 public class ShowPostWinAd : SlotAnimation
 {
+    public override void Play(SlotMachineView view)
+    {
+        AdManager.Instance.TriggerAdHook("post_win");
+    }
 }

@@ -43,6 +43,7 @@ public class UILogic : MonoBehaviour
     public tk2dUIItem DoubleOrNothingButton;
     public tk2dUIItem TransitionConfirmButton;
     public tk2dUIItem ShakeButton;
+    public tk2dUIItem WatchToEarnButton;
     public tk2dTextMesh FreeSpinSummaryText;
     public GameObject HighRollerDialog;
     public tk2dUIItem HighRollerPlayButton;
@@ -106,6 +107,7 @@ public class UILogic : MonoBehaviour
             QuestsButton.OnClick += () => Raise(OnUIQuestsClicked);
             DoubleOrNothingButton.OnClick += () => Raise(OnDoubleOrNothing);
             ShakeButton.OnClick += () => Raise(OnShakeScreen);
+            WatchToEarnButton.OnClick += () => WatchToEarnDialog.Open("megabet", true);
         }
         if (MenuDialog == null)
         {
@@ -334,11 +336,12 @@ public class UILogic : MonoBehaviour
 
     public void ToggleWatchToEarn(bool visible)
     {
+        WatchToEarnButton.gameObject.SetActive(visible);
     }
 
     public bool TryRateAppFlow(double winMultiplier)
     {
-        return false;
+        return RateAppFlow.TryFire(winMultiplier);
     }
 }
 

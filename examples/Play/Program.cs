@@ -10,6 +10,7 @@ public static class Program
     {
         Scenes.Register();
         Player.LoadScene("LobbyLoader");
+        Player.Wait(0.5f);
         string line;
         while (!Player.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -53,6 +53,26 @@ public static class Scenes
         return button;
     }
 
+    /// <summary>
+    /// The store with a button for each package, and the dialogs of the ad network's credits.
+    /// </summary>
+    private static void Store(UILogic ui, Transform parent)
+    {
+        PurchaseDialog store = Add<PurchaseDialog>("Store", parent);
+        store.Panel = Make("PurchaseDialog", store.transform, false);
+        store.BuyButtons = PlatformConstants.PurchasePackages.ConvertAll(p => Button(p.ProductName, store.Panel.transform, "package", p.Amount + " credits")).ToArray();
+        store.CloseButton = Button("PurchaseClose", store.Panel.transform, "button_close");
+        store.StatusText = Text("PurchaseStatus", store.Panel.transform);
+        ui.PurchaseDialog = store;
+        ui.RedeemedCreditsDialog = Add<RedeemedCreditsDialog>("RedeemedCreditsDialog", ui.transform, false);
+        ui.RedeemedCreditsDialog.Text = Text("RedeemedText", ui.RedeemedCreditsDialog.transform);
+        ui.RedeemedCreditsDialog.OKButton = Button("RedeemedOK", ui.RedeemedCreditsDialog.transform, "button_ok");
+        ui.WatchToEarnDialog = Add<WatchToEarnDialog>("WatchToEarnDialog", ui.transform, false);
+        ui.WatchToEarnDialog.Text = Text("WatchText", ui.WatchToEarnDialog.transform);
+        ui.WatchToEarnDialog.WatchButton = Button("WatchVideo", ui.WatchToEarnDialog.transform, "button_watch");
+        ui.WatchToEarnDialog.CloseButton = Button("WatchClose", ui.WatchToEarnDialog.transform, "button_close");
+    }
+
     private static T Prefab<T>(T component) where T : Component
     {
         Player.RegisterPrefab(component.name, component.gameObject);
@@ -86,11 +106,11 @@ public static class Scenes
     {
         UILogic ui = Add<UILogic>("UI");
         ui.Camera = Add<Camera>("UICamera", ui.transform);
-        ui.RedeemedCreditsDialog = Add<RedeemedCreditsDialog>("RedeemedCreditsDialog", ui.transform, false);
-        ui.WatchToEarnDialog = Add<WatchToEarnDialog>("WatchToEarnDialog", ui.transform, false);
 
         LobbyLogic lobby = Add<LobbyLogic>("Lobby");
         Transform root = lobby.transform;
+        Store(ui, root);
+        lobby.PurchaseDialog = ui.PurchaseDialog;
         lobby.LevelUI = Add<LobbyLevelUI>("LevelUI", root);
         lobby.LevelUI.LevelText = Text("Level", lobby.LevelUI.transform);
         lobby.LevelUI.ExpText = Text("Exp", lobby.LevelUI.transform);
@@ -141,7 +161,6 @@ public static class Scenes
         lobby.ModalBG = Make("ModalBG", root, false);
         lobby.CoinEmitter = Add<DooberEmitter>("CoinEmitter", root);
         lobby.CoinEmitter.DooberPrefab = Prefab(Add<tk2dSprite>("Coin")).gameObject;
-        lobby.PurchaseDialog = Add<PurchaseDialog>("Store", root);
         lobby.NetworkIssuesDialog = Add<NetworkIssuesDialog>("NetworkIssuesDialog", root, false);
         lobby.NetworkIssuesDialog.CloseButton = Button("NetworkIssuesOK", lobby.NetworkIssuesDialog.transform, "button_ok");
         Text("NetworkIssuesText", lobby.NetworkIssuesDialog.transform, "Network issues: the machine could not be downloaded.");
@@ -283,8 +302,13 @@ public static class Scenes
         ui.LevelUpText = Text("LevelUpText", ui.LevelUpDialog.transform);
         ui.LevelUpOKButton = Button("LevelUpOK", ui.LevelUpDialog.transform, "button_ok");
         ui.RateAppFlow = Add<RateAppFlow>("RateAppFlow", ui.transform);
+        ui.RateAppFlow.Dialog = Make("RateDialog", ui.RateAppFlow.transform, false);
+        Text("RateText", ui.RateAppFlow.Dialog.transform, "Enjoying the game? Rate us!");
+        ui.RateAppFlow.RateButton = Button("RateButton", ui.RateAppFlow.Dialog.transform, "button_rate");
+        ui.RateAppFlow.LaterButton = Button("RateLater", ui.RateAppFlow.Dialog.transform, "button_close");
         ui.DoubleOrNothingButton = Button("DoubleOrNothingButton", hud, "button_double", null, false);
         ui.ShakeButton = Button("ShakeButton", hud, "button_shake");
+        ui.WatchToEarnButton = Button("WatchToEarnButton", hud, "button_watch", null, false);
         main.FreeSpinDialog = Add<TouchToBeginTransitionDialog>("TransitionDialog", ui.transform, false);
         ui.TransitionDialog = main.FreeSpinDialog.gameObject;
         Text("TransitionText", ui.TransitionDialog.transform, "Touch to begin your free spins");
@@ -295,9 +319,7 @@ public static class Scenes
         Text("HighRollerText", ui.HighRollerDialog.transform, "The high roller machine is unlocked!");
         ui.HighRollerPlayButton = Button("HighRollerPlay", ui.HighRollerDialog.transform, "button_play");
         ui.HighRollerLaterButton = Button("HighRollerLater", ui.HighRollerDialog.transform, "button_close");
-        ui.PurchaseDialog = Add<PurchaseDialog>("Store", ui.transform);
-        ui.RedeemedCreditsDialog = Add<RedeemedCreditsDialog>("RedeemedCreditsDialog", ui.transform, false);
-        ui.WatchToEarnDialog = Add<WatchToEarnDialog>("WatchToEarnDialog", ui.transform, false);
+        Store(ui, ui.transform);
         return machine;
     }
 }

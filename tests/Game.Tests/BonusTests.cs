@@ -49,12 +49,13 @@ public class BonusTests
         Player.Wait(1f);
         Assert.Same(logic.Bonus, logic.CurrentScreen);
         PachinkoBall ball = ((PachinkoBonusView)logic.Bonus).Balls[0];
+        int multiplier = ball.Multiplier;
         double credits = user.Credits;
 
         Player.Collide("Ball1", "Peg1");
         Player.Collide("Ball1", "Bucket400");
 
-        Assert.Equal(credits + 400 * ball.Multiplier, user.Credits);
+        Assert.Equal(credits + 400 * multiplier, user.Credits);
         Assert.False(ball.gameObject.activeSelf);
         Player.Collide("Ball2", "Bucket100");
         Player.Collide("Ball3", "Bucket900");

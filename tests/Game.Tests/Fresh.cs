@@ -27,6 +27,7 @@ public static class Fresh
         LobbyLogic.LobbyBG = null;
         LobbyLogic.LobbyCardData = null;
         Amplitude.Events.Clear();
+        AppStore.SetPaid(false);
         Scenes.Register();
         GameConfig.Instance.LoadConfig(new MemoryStream(((TextAsset)Resources.Load("Game")).bytes));
     }
