@@ -37,6 +37,7 @@ public class PreLobbyLogic : MonoBehaviour
             sessionStarted = true;
             StatsManager.Instance.Init();
             StatsManager.Instance.SessionStart();
+            StatsManager.Instance.SendSocialData();
         }
         LobbyConfig lobby = user.LastBundleConfig.GetLobbyConfig(user.CurrentLobby);
         if (lobby != null && lobby.IsRemote && LobbyLogic.LobbyBG == null)

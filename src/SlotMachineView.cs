@@ -313,6 +313,7 @@ public class SlotMachineView : ScreenBehavior
 
     public void RaiseBonusRound()
     {
+        StatsManager.Instance.FTUEBonus();
         GameStateMachine.Instance.Game.Transition(TransitionTarget.Bonus, TransitionType.FlashWhite, BonusDialog);
     }
 
@@ -321,6 +322,7 @@ public class SlotMachineView : ScreenBehavior
     /// </summary>
     public void RaiseFreeSpin()
     {
+        StatsManager.Instance.FTUEFreeSpin();
         TransitionType type = FreeSpinTransition;
         GameStateMachine.Instance.Game.Transition(TransitionTarget.FreeSpinSlot, type, type == TransitionType.Quick ? null : FreeSpinDialog);
     }

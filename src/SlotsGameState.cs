@@ -145,6 +145,11 @@ public class SpinningGameState : SlotsGameState
             User.Stats.CreditOutflow[SlotMachine.Config.Name] = spent + bet;
         }
         StatsManager.Instance.FTUESpin();
+        StatsManager.Instance.FTUECredits();
+        if (StatsManager.Instance.ShouldTriggerFTUEBonus())
+        {
+            User.GetResource("Bonus").Count += 1;
+        }
         GameLogic.UI.UpdateCredits(User.Credits - LastSpin.AllWinnings().SumResource("Credits"), true);
         View.DragModeEnabled = false;
         View.SpinReels(LastSpin.Result, () => StateMachine.TransitionTo(new PlayPreBonusCheckAnimationGameState(new List<SlotAnimation>())));
