@@ -58,6 +58,7 @@ public class UILogic : MonoBehaviour
     public tk2dUIItem LobbyButton;
     public tk2dUIItem MenuCloseButton;
     public tk2dUIItem SoundButton;
+    public tk2dUIItem HelpButton;
 
     private double bet;
     private float betReminderEnd;
@@ -145,6 +146,15 @@ public class UILogic : MonoBehaviour
             if (OnGotoLobby != null)
             {
                 OnGotoLobby(this, EventArgs.Empty);
+            }
+        };
+        HelpButton.OnClick += () =>
+        {
+            MenuDialog.gameObject.SetActive(false);
+            HelpDialog.gameObject.SetActive(true);
+            if (OnDisplayingHelp != null)
+            {
+                OnDisplayingHelp();
             }
         };
         MenuCloseButton.OnClick += () =>
@@ -275,12 +285,21 @@ public class UILogic : MonoBehaviour
         UpdateCredits(UserManager.Instance.User.Credits, false);
     }
 
+    /// <summary>
+    /// Shows the tier and plays its music, under which the background music is lowered.
+    /// </summary>
     public void ShowBigWin(BigWinType type)
     {
-        if (type != BigWinType.Not)
+        if (type == BigWinType.Not)
         {
-            BigWinText.gameObject.SetActive(true);
-            Show(BigWinText, type.ToString());
+            return;
+        }
+        BigWinText.gameObject.SetActive(true);
+        Show(BigWinText, type.ToString());
+        float length = SlotsAudioManager.Instance.Play(Resources.Load("Audio/" + type) as AudioClip);
+        if (OnMusicPlayed != null)
+        {
+            OnMusicPlayed(length);
         }
     }
 

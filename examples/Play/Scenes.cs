@@ -297,6 +297,7 @@ public static class Scenes
         ui.MenuDialog = Add<MenuDialog>("MenuDialog", ui.transform, false);
         ui.LobbyButton = Button("LobbyButton", ui.MenuDialog.transform, "button_lobby");
         ui.SoundButton = Button("SoundButton", ui.MenuDialog.transform, "button_sound");
+        ui.HelpButton = Button("HelpButton", ui.MenuDialog.transform, "button_help");
         ui.MenuCloseButton = Button("MenuCloseButton", ui.MenuDialog.transform, "button_close");
         ui.LevelUpDialog = Make("LevelUpDialog", ui.transform, false);
         ui.LevelUpText = Text("LevelUpText", ui.LevelUpDialog.transform);
