@@ -169,6 +169,7 @@ public static class Scenes
         lobby.GenericTextDialog.CloseButton = Button("GenericTextOK", lobby.GenericTextDialog.transform, "button_ok");
         lobby.ModNotif = Add<UserModNotif>("UserModNotif", root, false);
         lobby.ModNotif.Text = Text("UserModText", lobby.ModNotif.transform);
+        lobby.ModNotif.CloseButton = Button("UserModOK", lobby.ModNotif.transform, "button_ok");
     }
 
     private static void Slot()
