@@ -43,7 +43,6 @@ namespace Engine
             {
                 List<string> strip = Config.Reels[x];
                 int stop = Random.Next(strip.Count);
-                result.Stops.Add(stop);
                 result.PositionShifts.Add(0);
                 for (int y = 0; y < Config.Rows; y++)
                 {
@@ -53,16 +52,16 @@ namespace Engine
             }
 
             List<Winning> winnings = new List<Winning>();
-            for (int i = 0; i < Config.Paylines.Count; i++)
+            foreach (int[] payline in Config.Paylines)
             {
-                List<SymbolWithPosition> line = shown.FindAll(s => Config.Paylines[i][s.x] == s.y);
+                List<SymbolWithPosition> line = shown.FindAll(s => payline[s.x] == s.y);
                 Symbol symbol = (line.Find(s => !s.Symbol.IsWild) ?? line[0]).Symbol;
                 if (symbol.Type == "Normal" || symbol.IsWild)
                 {
                     Payout payout = GetPayout(symbol, line.TakeWhile(s => s.Symbol == symbol || s.Symbol.IsWild).Count());
                     if (payout != null)
                     {
-                        winnings.Add(new WinningLine() { Payout = payout, Symbols = line, Payline = i });
+                        winnings.Add(new WinningLine() { Payout = payout, Symbols = line });
                     }
                 }
             }

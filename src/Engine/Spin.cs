@@ -20,11 +20,6 @@ namespace Engine
     public class SpinResult
     {
         /// <summary>
-        /// Where each reel stopped: the strip index shown in row 0.
-        /// </summary>
-        public List<int> Stops { get; set; } = new List<int>();
-
-        /// <summary>
         /// The symbols shown, [reel, row].
         /// </summary>
         public Symbol[,] Grid { get; set; }

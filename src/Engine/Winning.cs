@@ -14,10 +14,6 @@ namespace Engine
 
     public class WinningLine : Winning
     {
-        /// <summary>
-        /// The index of the payline in the config's Paylines.
-        /// </summary>
-        public int Payline { get; set; }
     }
 
     /// <summary>
