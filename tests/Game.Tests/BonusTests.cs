@@ -12,6 +12,7 @@ public class BonusTests
         GameLogic logic = Fresh.StartMachine("GoldRush");
         SlotMachine.Random = new System.Random(100);
         User user = UserManager.Instance.User;
+        user.Experiments["FTUEBonus"] = 0;
 
         Player.Tap("SpinButton");
         Player.Wait(4.5f);
