@@ -81,9 +81,7 @@ public class AwardWinningsGameState : SlotsGameState
 		
 			foreach(SlotAnimation anim in animations)
 			{
-				// The spin button lock is the sum of all lock times, not the longest: 0.5 + 1.0 +
-				// 2.0 locks for 3.5 seconds.
-				longestAnimationTime += anim.UILockTime;
+				longestAnimationTime = Math.Max(longestAnimationTime, anim.UILockTime);
 			}
 			
 			

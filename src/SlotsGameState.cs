@@ -86,7 +86,7 @@ public class SlotsGameState
             StateMachine.TransitionTo(new SpinningGameState());
             return;
         }
-        (StateMachine as SlotsStateMachine).Autospinning = false;
+        GameLogic.Autospinning = false;
         View.RaiseCannotAffordSpin();
         StateMachine.TransitionTo(new IdleGameState());
     }
@@ -109,6 +109,10 @@ public class IdleGameState : SlotsGameState
 {
     public override void EnterState()
     {
+        if (User.BuffManager.GetValidActiveBuffs(SlotMachine.Config.Name, SlotMachine.Config.BetResource).Find(b => (b is MeltingStickySymbolBuff)) == null)
+        {
+            GameLogic.SecondaryUIEnabled = true;
+        }
         View.DragModeEnabled = true;
         View.OnSpin += View_OnSpin;
     }
@@ -133,6 +137,7 @@ public class SpinningGameState : SlotsGameState
     public override void EnterState()
     {
         double bet = User.BetAmount;
+        GameLogic.ToggleDoubleOrNothing(false);
         (StateMachine as SlotsStateMachine).LastSpin = SlotMachine.Spin(User, bet);
         User.Stats.SpinCount++;
         User.Stats.HasSpunOnceThisSession = true;

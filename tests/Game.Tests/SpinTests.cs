@@ -26,6 +26,8 @@ public class SpinTests
         Assert.Equal(2496, UserManager.Instance.User.Credits);
         Assert.Equal(12, UserManager.Instance.User.Exp);
         Assert.Contains("text Credits: 2,496", Player.Look());
+        Player.Tap("BetUpButton");
+        Assert.Contains("text Bet: 25", Player.Look());
     }
 
     [Theory]
@@ -61,6 +63,7 @@ public class SpinTests
         Assert.IsType<IdleGameState>(MainStateMachine(logic).CurrentState);
         Assert.True(UserManager.Instance.User.Credits < 10);
         Assert.Contains("text Notif: Not enough credits for a bet of 10", Player.Look());
+        Assert.Contains("sprite SpinButtonSprite: slotmachine_button_spin", Player.Look());
     }
 
     [Fact]
