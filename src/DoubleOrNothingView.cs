@@ -60,13 +60,21 @@ public class DoubleOrNothingView : ScreenBehavior
     private void Settle(int difference)
     {
         GameLogic game = GameStateMachine.Instance.Game;
-        double win = ((SlotsStateMachine)game.MainSlot.GetStateMachine()).LastSpin.AllWinnings().SumResource("Credits");
+        Spin spin = ((SlotsStateMachine)game.MainSlot.GetStateMachine()).LastSpin;
+        double win = spin.AllWinnings().SumResource("Credits");
         double change = difference > 0 ? win : difference < 0 ? -win : 0;
+        spin.CreditMultiplier = difference > 0 ? 2 : difference < 0 ? 0 : 1;
         User user = UserManager.Instance.User;
         user.GetResource("Credits").Count += change;
         if (change > 0)
         {
             user.Stats.TrackInflow("DoubleOrNothing", change);
+        }
+        else if (change < 0)
+        {
+            double lost;
+            user.Stats.CreditOutflow.TryGetValue("DoubleOrNothing", out lost);
+            user.Stats.CreditOutflow["DoubleOrNothing"] = lost + win;
         }
         ResultText.text = difference > 0 ? "Doubled! +" + win : difference < 0 ? "Lost " + win : "A tie: the win stays";
         ResultText.Commit();

@@ -9,11 +9,16 @@ namespace Engine
         public SpinResult Result { get; set; }
 
         /// <summary>
+        /// What double or nothing made of the credit winnings: 2 doubled, 0 lost.
+        /// </summary>
+        public double CreditMultiplier { get; set; } = 1;
+
+        /// <summary>
         /// The scaled payout of every winning, one entry each.
         /// </summary>
         public List<Resource> AllWinnings()
         {
-            return Result.Winnings.Select(w => w.Payout.GetScaledPayout(BetAmount, null, 1)).ToList();
+            return Result.Winnings.Select(w => w.Payout.GetScaledPayout(BetAmount, null, w.Payout.RewardType == "Credits" ? CreditMultiplier : 1)).ToList();
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Engine;
 using UnityEngine;
@@ -86,6 +87,9 @@ public class BonusTests
 
         Assert.Equal(credits + won, UserManager.Instance.User.Credits);
         Assert.Same(logic.MainSlot, logic.CurrentScreen);
+        Assert.Equal(won, ((SlotsStateMachine)logic.MainSlot.GetStateMachine()).LastSpin.AllWinnings().SumResource("Credits"));
+        Assert.Equal(won > 0, Player.Look().Contains("text Notif: You won 12 credits!"));
+        Assert.Equal(won - 6, UserManager.Instance.User.Stats.CreditInflow.GetValueOrDefault("DoubleOrNothing") - UserManager.Instance.User.Stats.CreditOutflow.GetValueOrDefault("DoubleOrNothing"));
     }
 
     [Fact]
