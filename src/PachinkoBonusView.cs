@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The pachinko bonus round: each ball falls through the pegs into a bucket that pays its prize
 /// times the ball's multiplier (picked before the round, and back to 1 once it has paid); when
-/// every ball has landed, the player goes back to the main slot.
+/// every ball has landed, the player goes back to the screen the bonus came from.
 /// </summary>
 public class PachinkoBonusView : ScreenBehavior
 {
@@ -47,10 +47,14 @@ public class PachinkoBonusView : ScreenBehavior
         ball.gameObject.SetActive(false);
         PrizeText.text = "Bonus prize: " + prize;
         PrizeText.Commit();
+        GameLogic game = GameStateMachine.Instance.Game;
+        game.UI.UpdateCredits(user.Credits, false);
         if (--ballsLeft == 0)
         {
             user.GetResource("Bonus").Count -= 1;
-            GameStateMachine.Instance.Game.Transition(TransitionTarget.MainSlot, TransitionType.FlashWhite, null);
+            // The free-spin screen waits only for a bonus that landed during its spins.
+            bool fromFreeSpins = game.FreeSpinSlot.GetStateMachine().CurrentState is WaitGameState;
+            game.Transition(fromFreeSpins ? TransitionTarget.FreeSpinSlot : TransitionTarget.MainSlot, TransitionType.FlashWhite, null);
         }
     }
 }

@@ -66,8 +66,8 @@ public class SlotMachineView : ScreenBehavior
     }
 
     /// <summary>
-    /// Once this screen is shown, the free-spin screen starts spinning, and the main slot ends
-    /// the wait of its state machine.
+    /// Once this screen is shown, a waiting state machine goes on; an idle free-spin screen starts
+    /// its spins.
     /// </summary>
     private void Game_TransitionComplete(object sender, EventArgs e)
     {
@@ -75,7 +75,7 @@ public class SlotMachineView : ScreenBehavior
         {
             return;
         }
-        if (FreeSpins)
+        if (FreeSpins && !(StateMachine.CurrentState is WaitGameState))
         {
             AddTimerEntry(0f, () =>
             {

@@ -114,7 +114,11 @@ public class IdleGameState : SlotsGameState
             GameLogic.SecondaryUIEnabled = true;
         }
         View.DragModeEnabled = true;
-        View.OnSpin += View_OnSpin;
+        // The free-spin screen spins by itself; a tap during its exit would start the exit again.
+        if (!(StateMachine is AutoSpinSlotsStateMachine))
+        {
+            View.OnSpin += View_OnSpin;
+        }
     }
 
     public override void ExitState()

@@ -67,6 +67,7 @@ public class PickRewardTransitionDialog : TransitionDialog
     public PachinkoBonusView Bonus;
 
     private static readonly System.Random random = new System.Random();
+    private bool picked;
 
     private void Awake()
     {
@@ -77,8 +78,25 @@ public class PickRewardTransitionDialog : TransitionDialog
         }
     }
 
+    /// <summary>
+    /// Hidden once the round begins: the picks turn face down for the next round.
+    /// </summary>
+    private void OnDisable()
+    {
+        picked = false;
+        foreach (tk2dUIItem pick in Picks)
+        {
+            pick.GetComponentInChildren<tk2dSprite>(true).SetSprite("pick");
+        }
+    }
+
     private void Pick(tk2dUIItem pick)
     {
+        if (picked)
+        {
+            return;
+        }
+        picked = true;
         int multiplier = random.Next(1, 4);
         pick.GetComponentInChildren<tk2dSprite>().SetSprite("multiplier_x" + multiplier);
         foreach (PachinkoBall ball in Bonus.Balls)

@@ -83,9 +83,9 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>() => activeInHierarchy ? Search<T>() : default;
+        public T GetComponentInChildren<T>(bool includeInactive = false) => includeInactive || activeInHierarchy ? Search<T>(includeInactive) : default;
 
-        T Search<T>()
+        T Search<T>(bool includeInactive)
         {
             if (GetComponent<T>() is T own)
             {
@@ -93,7 +93,7 @@ namespace UnityEngine
             }
             foreach (var k in transform.kids)
             {
-                if (k.gameObject.active && k.gameObject.Search<T>() is T found)
+                if ((includeInactive || k.gameObject.active) && k.gameObject.Search<T>(includeInactive) is T found)
                 {
                     return found;
                 }

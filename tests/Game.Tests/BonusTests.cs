@@ -39,6 +39,39 @@ public class BonusTests
     }
 
     [Fact]
+    public void ABonusDuringFreeSpinsReturnsToThemAndTheirTotalCountsEverySpin()
+    {
+        GameLogic logic = Fresh.StartMachine("GoldRush");
+        SlotMachine.Random = new System.Random(100);
+        User user = UserManager.Instance.User;
+        user.Experiments["FTUEBonus"] = 0;
+        Player.Tap("SpinButton");
+        Player.Wait(4.5f);
+        Player.Tap("TransitionConfirm");
+        SlotMachine.Random = new System.Random(14);
+        double credits = user.Credits;
+        int level = user.LevelNum;
+
+        Player.Wait(7f);
+        Player.Tap("Pick1");
+        Player.Wait(1f);
+        Assert.Same(logic.Bonus, logic.CurrentScreen);
+        double beforePrize = user.Credits;
+        Player.Collide("Ball1", "Bucket100");
+        Player.Collide("Ball2", "Bucket100");
+        Player.Collide("Ball3", "Bucket100");
+        double prize = user.Credits - beforePrize;
+        Player.Wait(5f);
+        Assert.Same(logic.FreeSpinSlot, logic.CurrentScreen);
+        Player.Wait(60f);
+
+        double total = ((AutoSpinSlotsStateMachine)logic.FreeSpinSlot.GetStateMachine()).TotalWinnings;
+        double grants = GameConfig.Instance.Levels.Where(l => l.LevelNum > level && l.LevelNum <= user.LevelNum).Sum(l => l.CreditGrant);
+        Assert.Same(logic.MainSlot, logic.CurrentScreen);
+        Assert.Equal(credits + prize + total + grants, user.Credits);
+    }
+
+    [Fact]
     public void APachinkoBucketPaysItsPrizeTimesTheBallsMultiplier()
     {
         GameLogic logic = Fresh.StartMachine("GoldRush");
@@ -48,6 +81,8 @@ public class BonusTests
         Player.Tap("SpinButton");
         Player.Wait(4.5f);
         Player.Tap("Pick2");
+        Player.Tap("Pick3");
+        Assert.Contains("sprite Pick3Sprite: pick", Player.Look());
         Player.Wait(1f);
         Assert.Same(logic.Bonus, logic.CurrentScreen);
         PachinkoBall ball = ((PachinkoBonusView)logic.Bonus).Balls[0];
@@ -58,12 +93,18 @@ public class BonusTests
         Player.Collide("Ball1", "Bucket400");
 
         Assert.Equal(credits + 400 * multiplier, user.Credits);
+        Assert.Contains("text Credits: " + user.Credits.ToString("N0"), Player.Look());
         Assert.False(ball.gameObject.activeSelf);
         Player.Collide("Ball2", "Bucket100");
         Player.Collide("Ball3", "Bucket900");
         Player.Wait(5f);
         Assert.Same(logic.MainSlot, logic.CurrentScreen);
         Assert.Equal(0, user.GetResource("Bonus").Count);
+
+        SlotMachine.Random = new System.Random(14);
+        Player.Tap("SpinButton");
+        Player.Wait(4.5f);
+        Assert.Equal(3, Player.Look().Count(line => line.StartsWith("sprite Pick") && line.EndsWith(": pick")));
     }
 
     [Theory]
