@@ -7,18 +7,32 @@ using Xunit;
 
 public class BonusTests
 {
-    [Fact]
-    public void FreeSpinsRunOnTheirOwnScreenAndPayTheirTotalBackOnTheMainSlot()
+    /// <summary>
+    /// GoldRush, a spin that lands free spins, and the player's touch that begins them; the FTUE
+    /// bonus group is kept out.
+    /// </summary>
+    private static GameLogic StartFreeSpins()
     {
         GameLogic logic = Fresh.StartMachine("GoldRush");
         SlotMachine.Random = new System.Random(100);
-        User user = UserManager.Instance.User;
-        user.Experiments["FTUEBonus"] = 0;
-
+        UserManager.Instance.User.Experiments["FTUEBonus"] = 0;
         Player.Tap("SpinButton");
         Player.Wait(4.5f);
         Assert.Contains("text LargeNotif: 10 Free Power Spins!", Player.Look());
         Player.Tap("TransitionConfirm");
+        return logic;
+    }
+
+    private static double LevelGrantsAbove(int level)
+    {
+        return GameConfig.Instance.Levels.Where(l => l.LevelNum > level && l.LevelNum <= UserManager.Instance.User.LevelNum).Sum(l => l.CreditGrant);
+    }
+
+    [Fact]
+    public void FreeSpinsRunOnTheirOwnScreenAndPayTheirTotalBackOnTheMainSlot()
+    {
+        GameLogic logic = StartFreeSpins();
+        User user = UserManager.Instance.User;
         Player.Wait(2f);
         Assert.Same(logic.FreeSpinSlot, logic.CurrentScreen);
         double credits = user.Credits;
@@ -31,23 +45,17 @@ public class BonusTests
         Player.Wait(5f);
 
         double total = ((AutoSpinSlotsStateMachine)logic.FreeSpinSlot.GetStateMachine()).TotalWinnings;
-        double grants = GameConfig.Instance.Levels.Where(l => l.LevelNum > level && l.LevelNum <= user.LevelNum).Sum(l => l.CreditGrant);
         Assert.Same(logic.MainSlot, logic.CurrentScreen);
         Assert.Equal(0, user.GetResource("FreeSpin").Count);
-        Assert.Equal(credits + total + grants, user.Credits);
+        Assert.Equal(credits + total + LevelGrantsAbove(level), user.Credits);
         Assert.IsType<IdleGameState>(logic.MainSlot.GetStateMachine().CurrentState);
     }
 
     [Fact]
     public void ABonusDuringFreeSpinsReturnsToThemAndTheirTotalCountsEverySpin()
     {
-        GameLogic logic = Fresh.StartMachine("GoldRush");
-        SlotMachine.Random = new System.Random(100);
+        GameLogic logic = StartFreeSpins();
         User user = UserManager.Instance.User;
-        user.Experiments["FTUEBonus"] = 0;
-        Player.Tap("SpinButton");
-        Player.Wait(4.5f);
-        Player.Tap("TransitionConfirm");
         SlotMachine.Random = new System.Random(14);
         double credits = user.Credits;
         int level = user.LevelNum;
@@ -66,9 +74,8 @@ public class BonusTests
         Player.Wait(60f);
 
         double total = ((AutoSpinSlotsStateMachine)logic.FreeSpinSlot.GetStateMachine()).TotalWinnings;
-        double grants = GameConfig.Instance.Levels.Where(l => l.LevelNum > level && l.LevelNum <= user.LevelNum).Sum(l => l.CreditGrant);
         Assert.Same(logic.MainSlot, logic.CurrentScreen);
-        Assert.Equal(credits + prize + total + grants, user.Credits);
+        Assert.Equal(credits + prize + total + LevelGrantsAbove(level), user.Credits);
     }
 
     [Fact]
