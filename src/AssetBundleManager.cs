@@ -213,8 +213,6 @@ public class AssetBundleManager : MonoBehaviour
         bool cached = Caching.IsVersionCached(url, version);
         WWW download = WWW.LoadFromCacheOrDownload(url, version);
 
-        // Adds only the first request; the retries below replace the local variable, so
-        // GetProgress keeps reading the first, disposed request.
         CurrentDownloads.Add(bundle, download);
 
         // Wait for download to complete
@@ -273,6 +271,7 @@ public class AssetBundleManager : MonoBehaviour
                 }
             }
 
+            CurrentDownloads[bundle] = download;
             // Wait for download to complete
             yield return download;
 
@@ -290,6 +289,7 @@ public class AssetBundleManager : MonoBehaviour
 
                     download.Dispose();
                     download = WWW.LoadFromCacheOrDownload(url, version, crc);
+                    CurrentDownloads[bundle] = download;
 
                     // Wait for download to complete
                     yield return download;

@@ -40,10 +40,15 @@ public class IncentiveManager
     }
 
     /// <summary>
-    /// Pending incentives would be handed to the device's notifications here; this build has none.
+    /// Hands the pending incentives to the device's notifications, in place of those handed before.
     /// </summary>
     public void RefreshIncentives()
     {
+        ELANManager.CancelAllNotifications();
+        foreach (Incentive incentive in UserManager.Instance.User.PendingIncentives)
+        {
+            ELANManager.ScheduleNotification(incentive.Type, incentive.Due);
+        }
     }
 
     /// <summary>
@@ -69,11 +74,13 @@ public class IncentiveManager
 
     /// <summary>
     /// The one of that kind that is not due yet gives way to the new one; a due one stays to be collected.
+    /// The notifications are handed anew.
     /// </summary>
     private void Replace(string type, DateTime due, List<Resource> reward)
     {
         List<Incentive> pending = UserManager.Instance.User.PendingIncentives;
         pending.RemoveAll(i => i.Type == type && i.Due > DateTime.Now);
         pending.Add(new Incentive() { Type = type, Due = due, Reward = reward });
+        RefreshIncentives();
     }
 }

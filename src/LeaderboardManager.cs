@@ -19,7 +19,7 @@ public class LeaderboardManager
 
     public bool CanShowLeaderboard()
     {
-        return GamesService.IsSignedIn;
+        return GamesService.IsAvailable;
     }
 
     public void Init()

@@ -168,6 +168,7 @@ public class StatsManager {
 	}
 	
 	public void Milestone(string eventName) {
+		QuickEvent(eventName);
 	}
 	
 	public Dictionary<string, string> ConvertParamsToString(Dictionary<string, object> parameters) {

@@ -247,6 +247,17 @@ public class UILogic : MonoBehaviour
         Show(ExpText, "Level " + UserManager.Instance.User.Level.LevelNum + ", " + exp + " XP");
     }
 
+    /// <summary>
+    /// Tells the screen that a quest or achievement has granted its reward.
+    /// </summary>
+    public void RewardRedeemed(string goal)
+    {
+        if (OnRewardRedeemed != null)
+        {
+            OnRewardRedeemed(goal);
+        }
+    }
+
     public void UpdateNotif(string notif)
     {
         Show(NotifText, notif);

@@ -175,6 +175,7 @@ public class UserManager
             {
                 User.GetResource(reward.Name).Count += reward.Count;
             }
+            ((UILogic)UnityEngine.Object.FindObjectOfType(typeof(UILogic))).RewardRedeemed(key);
         }
     }
 

@@ -108,4 +108,19 @@ public static class ELANManager
         SdkLog.Record(Events, "ELANManager", "ClearNotifID");
         NotifID = -1;
     }
+
+    // The notifications handed to the device and not cancelled: each one's title and due time.
+    public static readonly List<(string title, DateTime due)> Notifications = new List<(string, DateTime)>();
+
+    public static void CancelAllNotifications()
+    {
+        SdkLog.Record(Events, "ELANManager", "CancelAllNotifications");
+        Notifications.Clear();
+    }
+
+    public static void ScheduleNotification(string title, DateTime due)
+    {
+        SdkLog.Record(Events, "ELANManager", "ScheduleNotification", title, due);
+        Notifications.Add((title, due));
+    }
 }

@@ -43,13 +43,13 @@ public static class AppStore
 }
 
 /// <summary>
-/// Stand-in for the games service: never signed in; it keeps the scores it is given.
+/// Stand-in for the games service: available, but never signed in; it keeps the scores it is given.
 /// </summary>
 public static class GamesService
 {
     public static readonly List<string> Events = new List<string>();
 
-    public static bool IsSignedIn => false;
+    public static bool IsAvailable => true;
 
     public static void SignIn() => SdkLog.Record(Events, "GamesService", "SignIn", "not signed in");
 

@@ -10,7 +10,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-    // Fetched at once; isDone turns true on the next frame.
+    // Fetched at once; isDone turns true on the next frame. A bundle that is not cached yet takes DownloadSeconds
+    // of game time, over which its progress rises, and enters the cache when isDone finds it done.
     public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
@@ -24,7 +25,11 @@ namespace UnityEngine
             return c;
         }).ToArray();
 
+        const float DownloadSeconds = 0.4f;
         readonly int frame = Player.frame;
+        readonly float start = Time.time;
+        float until;
+        string cachePath;
         AssetBundle bundle;
 
         public WWW(string url)
@@ -71,9 +76,21 @@ namespace UnityEngine
 
         public string text => Encoding.UTF8.GetString(bytes);
 
-        public bool isDone => Player.frame > frame;
+        public bool isDone
+        {
+            get
+            {
+                bool done = Player.frame > frame && Time.time >= until;
+                if (done && cachePath != null)
+                {
+                    File.WriteAllBytes(cachePath, bytes);
+                    cachePath = null;
+                }
+                return done;
+            }
+        }
 
-        public float progress => isDone ? 1f : 0f;
+        public float progress => isDone ? 1f : until > start ? (Time.time - start) / (until - start) : 0f;
 
         // Width and height come from a PNG header.
         public Texture2D texture => bytes.Length >= 24 && Encoding.ASCII.GetString(bytes, 1, 3) == "PNG"
@@ -114,7 +131,8 @@ namespace UnityEngine
             }
             else if (!cached)
             {
-                File.WriteAllBytes(path, www.bytes);
+                www.until = www.start + DownloadSeconds;
+                www.cachePath = path;
             }
             return www;
         }

@@ -188,6 +188,10 @@ namespace UnityEngine
                     {
                         lines.Add("sprite " + g.name + ": " + s.SpriteName);
                     }
+                    else if (c is tk2dUIProgressBar p)
+                    {
+                        lines.Add("bar " + g.name + ": " + p.Value.ToString("0.00"));
+                    }
                 }
             }
             return lines;

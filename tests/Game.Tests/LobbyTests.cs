@@ -41,6 +41,19 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TheRewardsGrantedAtTheStartAreShown()
+    {
+        Fresh.Start();
+        UserManager.Instance.User.GetResource("Sessions").Count = 4;
+        UserManager.Instance.User.GetResource("Daily_Bonus_Collected").Count = 3;
+
+        Player.LoadScene("LobbyLoader");
+        Player.Wait(6f);
+
+        Assert.Contains("text Credits: 3,300.00", Player.Look());
+    }
+
+    [Fact]
     public void TheNextAndLastButtonsSwitchLobbiesWithTheRemoteBackground()
     {
         Fresh.StartGame();

@@ -32,6 +32,9 @@ public class MachineLoadTests
         Assert.False(Caching.IsVersionCached(garden.GetURL("Android/", "1.0/"), garden.Version));
 
         Player.Tap("ChineseGarden");
+        Player.Wait(0.3f);
+        Assert.False(Caching.IsVersionCached(garden.GetURL("Android/", "1.0/"), garden.Version));
+        Assert.Contains(Player.Look(), l => l.StartsWith("bar DownloadBar: 0.") && l != "bar DownloadBar: 0.00");
         Player.Wait(2f);
         Assert.Contains(Amplitude.Events, e => e.StartsWith("logEvent MachinePreLoadedFromNet "));
         Assert.Equal("FarEast", UserManager.Instance.CurrentTheme);

@@ -30,6 +30,16 @@ public class SpinTests
         Assert.Contains("text Bet: 25", Player.Look());
     }
 
+    [Fact]
+    public void AFreshPlayersFirstSpinLogsItsCreditMilestoneOnce()
+    {
+        Fresh.StartMachine("GoldRush");
+
+        Player.Tap("SpinButton");
+
+        Assert.Single(Amplitude.Events, e => e.StartsWith("logEvent ftue_credits_2000 "));
+    }
+
     [Theory]
     [InlineData(47, "BigWin")]
     [InlineData(4693, "MegaWin")]
