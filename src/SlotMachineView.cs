@@ -252,9 +252,33 @@ public class SlotMachineView : ScreenBehavior
         }
     }
 
+    /// <summary>
+    /// Shows each sticky at its place, marked with its row in CurrentStickyPos; clear first gives
+    /// the shown stickies back to the pool, leaving their places empty until the next spin.
+    /// </summary>
     public void UpdateStickySymbols(List<StickySymbolBuff> stickies, bool clear, bool animate)
     {
-        Debug.Log("Sticky symbols: " + stickies.Count);
+        for (int x = 0; clear && x < reels.Length; x++)
+        {
+            for (int y = 0; y < Config.Rows; y++)
+            {
+                if (symbols[x, y].CurrentStickyPos >= 0)
+                {
+                    SymbolViewPool.Instance.ReleaseSymbolView(symbols[x, y]);
+                    symbols[x, y] = null;
+                }
+            }
+        }
+        foreach (StickySymbolBuff sticky in stickies)
+        {
+            SymbolView view = symbols[sticky.Reel, sticky.Row];
+            view.Symbol = Config.GetSymbol(sticky.Symbol);
+            view.CurrentStickyPos = sticky.Row;
+            if (animate)
+            {
+                effects[sticky.Reel, sticky.Row].Display(1f, true, "sticky_apply");
+            }
+        }
     }
 
     public void SaveUser()

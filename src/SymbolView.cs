@@ -13,7 +13,11 @@ public class SymbolView : MonoBehaviour
     private Symbol swappedSymbol;
 
     public int CurrentReelIndex { get; set; }
-    public int CurrentStickyPos { get; set; }
+
+    /// <summary>
+    /// The row of the sticky that this view shows; -1 when it shows none.
+    /// </summary>
+    public int CurrentStickyPos { get; set; } = -1;
     public string SymbolBGName { get; set; }
     public int Part { get; private set; }
     public int PartCount { get; private set; }

@@ -18,8 +18,15 @@ namespace Engine
         public DateTime End { get; set; }
     }
 
+    /// <summary>
+    /// Holds Symbol (a symbol's name) at Reel and Row, counted from 0, on the machines whose
+    /// config has a StickyPattern.
+    /// </summary>
     public class StickySymbolBuff : Buff
     {
+        public string Symbol { get; set; }
+        public int Reel { get; set; }
+        public int Row { get; set; }
         public bool Animated { get; set; }
     }
 

@@ -29,8 +29,8 @@ namespace Engine
         }
 
         /// <summary>
-        /// Takes the bet, stops the reels at random, and grants the winnings and the spin's
-        /// experience.
+        /// Takes the bet, stops the reels at random, holds the sticky buffs' symbols in their places
+        /// when the config has a StickyPattern, and grants the winnings and the spin's experience.
         /// </summary>
         public Spin Spin(User user, double bet)
         {
@@ -39,6 +39,8 @@ namespace Engine
             int reels = Config.Reels.Count;
             SpinResult result = new SpinResult() { Grid = new Symbol[reels, Config.Rows], SpinExp = Config.ExpPerBet * bet };
             List<SymbolWithPosition> shown = new List<SymbolWithPosition>();
+            List<StickySymbolBuff> stickies = string.IsNullOrEmpty(Config.StickyPattern) ? new List<StickySymbolBuff>()
+                : user.BuffManager.GetValidActiveBuffs(Config.Name, Config.BetResource).OfType<StickySymbolBuff>().ToList();
             for (int x = 0; x < reels; x++)
             {
                 List<string> strip = Config.Reels[x];
@@ -46,7 +48,8 @@ namespace Engine
                 result.PositionShifts.Add(0);
                 for (int y = 0; y < Config.Rows; y++)
                 {
-                    result.Grid[x, y] = Config.GetSymbol(strip[(stop + y) % strip.Count]);
+                    StickySymbolBuff sticky = stickies.Find(s => s.Reel == x && s.Row == y);
+                    result.Grid[x, y] = Config.GetSymbol(sticky != null ? sticky.Symbol : strip[(stop + y) % strip.Count]);
                     shown.Add(new SymbolWithPosition() { x = x, y = y, Symbol = result.Grid[x, y] });
                 }
             }

@@ -34,6 +34,10 @@ namespace Engine
         /// The sound for each win-to-bet ratio.
         /// </summary>
         public Dictionary<double, string> WinSounds { get; set; } = new Dictionary<double, string>();
+
+        /// <summary>
+        /// Any value but empty holds the user's sticky buffs on the reels.
+        /// </summary>
         public string StickyPattern { get; set; }
         public string StickyClearPattern { get; set; }
         public string FreespinTransition { get; set; }

@@ -15,7 +15,7 @@ public class SlotEngineTests
     {
         string[] strips = reels.Split(' ');
         string json = $$"""
-            {"Name":"Test","Rows":{{strips[0].Length}},"BetResource":"Credits",
+            {"Name":"Test","Rows":{{strips[0].Length}},"BetResource":"Credits","StickyPattern":"Buff",
              "Symbols":[{"Name":"A"},{"Name":"B"},{"Name":"W","Type":"Wild"},{"Name":"H","Type":"HiddenWild"},{"Name":"S","Type":"Scatter"}],
              "Reels":[{{string.Join(",", strips.Select(s => "[" + string.Join(",", s.Select(c => "\"" + c + "\"")) + "]"))}}],
              "Paylines":[[0,0,0,0,0]],
@@ -39,6 +39,20 @@ public class SlotEngineTests
 
         Assert.Equal(paid, spin.Result.Winnings.OfType<WinningLine>().Sum(w => w.Payout.Count));
         Assert.Equal(credits, user.Credits);
+    }
+
+    [Fact]
+    public void AStickyBuffsSymbolStandsAtItsPlaceAndPays()
+    {
+        Fresh.Start();
+        User user = new User();
+        user.BuffManager.Buffs.Add(new StickySymbolBuff() { Symbol = "W", Reel = 1, Row = 0, End = DateTime.MaxValue });
+
+        Spin spin = SpinOnce("A B A B B", user);
+
+        Assert.Equal("W", spin.Result.Grid[1, 0].Name);
+        Assert.Equal(3, Assert.Single(spin.Result.Winnings).Payout.Count);
+        Assert.Equal(1010, user.Credits);
     }
 
     [Fact]
