@@ -26,6 +26,7 @@ public static class Program
                 case "key": Player.Key(Enum.Parse<KeyCode>(arg, true)); break;
                 case "gui": Player.Gui(arg); break;
                 case "wait": Player.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "where": Player.Where(arg); break;
                 case "look": Player.Look().ForEach(l => Player.Print("  " + l)); break;
                 case "pause": Player.Pause(); break;
                 case "resume": Player.Resume(); break;

@@ -182,8 +182,8 @@ public static class Scenes
             SymbolBGEffect effect = Prefab(Add<SymbolBGEffect>("Effect", null, false));
             flyup = Prefab(Add<FlyupText>("BallFlyup"));
             flyup.Text = flyup.gameObject.AddComponent<tk2dTextMesh>();
-            effect.Animation = Add<tk2dSpriteAnimator>("Glow", effect.transform);
-            effect.Animation.gameObject.AddComponent<tk2dSprite>();
+            effect.gameObject.AddComponent<tk2dSprite>();
+            effect.Animation = effect.gameObject.AddComponent<tk2dSpriteAnimator>();
             foreach (string name in new string[] { "GoldRush", "PharaohsTomb", "LuckySevens" })
             {
                 Player.RegisterPrefab("Machines/" + name + "/" + name + "Machine", Machine(name, symbol, effect));

@@ -153,6 +153,12 @@ namespace UnityEngine
             return true;
         }
 
+        public static void Where(string name)
+        {
+            var g = objects.FirstOrDefault(g => g.name == name && g.Shown);
+            Print(g == null ? "[player] no object " + name : "[where] " + name + ": " + g.transform.position);
+        }
+
         public static void Key(KeyCode code)
         {
             keys.Add(code);

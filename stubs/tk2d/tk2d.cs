@@ -55,11 +55,10 @@ public class tk2dSprite : MonoBehaviour
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
-    public string ClipName { get; private set; }
-
+    // Instead of the clip's frames, the sprite shows the clip's name.
     public void Play(string clip)
     {
-        ClipName = clip;
+        GetComponent<tk2dSprite>().SetSprite(clip);
     }
 }
 
