@@ -135,7 +135,6 @@ public class ApplyStickySymbolsAnimation : SlotAnimation
     public ApplyStickySymbolsAnimation()
     {
         Duration = 1f;
-        Notif = "Sticky symbols held!";
     }
 
     public override void Play(SlotMachineView view)
