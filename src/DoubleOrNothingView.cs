@@ -72,9 +72,7 @@ public class DoubleOrNothingView : ScreenBehavior
         }
         else if (change < 0)
         {
-            double lost;
-            user.Stats.CreditOutflow.TryGetValue("DoubleOrNothing", out lost);
-            user.Stats.CreditOutflow["DoubleOrNothing"] = lost + win;
+            user.Stats.TrackOutflow("DoubleOrNothing", win);
         }
         ResultText.text = difference > 0 ? "Doubled! +" + win : difference < 0 ? "Lost " + win : "A tie: the win stays";
         ResultText.Commit();

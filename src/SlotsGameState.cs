@@ -149,9 +149,7 @@ public class SpinningGameState : SlotsGameState
         {
             User.Stats.BetCount++;
             User.Stats.SumBets += bet;
-            double spent;
-            User.Stats.CreditOutflow.TryGetValue(SlotMachine.Config.Name, out spent);
-            User.Stats.CreditOutflow[SlotMachine.Config.Name] = spent + bet;
+            User.Stats.TrackOutflow(SlotMachine.Config.Name, bet);
         }
         StatsManager.Instance.FTUESpin();
         StatsManager.Instance.FTUECredits();

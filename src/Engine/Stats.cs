@@ -30,5 +30,12 @@ namespace Engine
             CreditInflow.TryGetValue(source, out total);
             CreditInflow[source] = total + amount;
         }
+
+        public void TrackOutflow(string source, double amount)
+        {
+            double total;
+            CreditOutflow.TryGetValue(source, out total);
+            CreditOutflow[source] = total + amount;
+        }
     }
 }
