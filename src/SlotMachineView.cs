@@ -67,7 +67,8 @@ public class SlotMachineView : ScreenBehavior
 
     /// <summary>
     /// Once this screen is shown, a waiting state machine goes on; an idle free-spin screen starts
-    /// its spins.
+    /// its spins. A late TransitionComplete (a bonus's entrance that ends after its balls have
+    /// landed) finds the free-spin screen already spinning, and starts nothing.
     /// </summary>
     private void Game_TransitionComplete(object sender, EventArgs e)
     {
@@ -79,8 +80,11 @@ public class SlotMachineView : ScreenBehavior
         {
             AddTimerEntry(0f, () =>
             {
-                ((AutoSpinSlotsStateMachine)StateMachine).TotalWinnings = 0;
-                ((SlotsStateMachine)StateMachine).CurrentState.AttemptSpin();
+                if (StateMachine.CurrentState is IdleGameState)
+                {
+                    ((AutoSpinSlotsStateMachine)StateMachine).TotalWinnings = 0;
+                    ((SlotsStateMachine)StateMachine).CurrentState.AttemptSpin();
+                }
             });
         }
         else if (OnWaitComplete != null)

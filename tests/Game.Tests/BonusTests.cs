@@ -56,13 +56,14 @@ public class BonusTests
     {
         GameLogic logic = StartFreeSpins();
         User user = UserManager.Instance.User;
-        SlotMachine.Random = new System.Random(14);
+        SlotMachine.Random = new System.Random(36);
         double credits = user.Credits;
         int level = user.LevelNum;
 
-        Player.Wait(7f);
+        Player.Wait(10f);
+        Assert.Equal(20, ((AutoSpinSlotsStateMachine)logic.FreeSpinSlot.GetStateMachine()).TotalWinnings);
         Player.Tap("Pick1");
-        Player.Wait(1f);
+        Player.Wait(0.5f);
         Assert.Same(logic.Bonus, logic.CurrentScreen);
         double beforePrize = user.Credits;
         Player.Collide("Ball1", "Bucket100");
