@@ -294,6 +294,7 @@ public class UILogic : MonoBehaviour
         LevelUpDialog.SetActive(true);
         Show(LevelUpText, "Level " + level.LevelNum + "! You get " + level.CreditGrant + " credits.");
         UpdateCredits(UserManager.Instance.User.Credits, false);
+        UpdateExp(UserManager.Instance.User.Exp, false);
     }
 
     /// <summary>

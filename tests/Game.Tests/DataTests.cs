@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Engine;
+using UnityEngine;
 using Xunit;
 
 public class DataTests
@@ -27,7 +28,7 @@ public class DataTests
     }
 
     [Fact]
-    public void CheckLevelUpMovesUpOnlyOnceTheNextLevelsExperienceIsReached()
+    public void CheckLevelUpMovesUpOnlyOnceTheNextLevelsExperienceIsReachedAndTheMachinesHudShowsTheNewLevel()
     {
         User user = UserManager.Instance.User;
         user.GetResource("Exp").Count = 99;
@@ -38,6 +39,17 @@ public class DataTests
         Assert.Equal(2, user.Level.LevelNum);
         Assert.Equal(3000, user.Credits);
         Assert.False(user.CheckLevelUp(false));
+
+        Fresh.StartMachine("GoldRush");
+        user = UserManager.Instance.User;
+        user.LevelNum = 2;
+        user.GetResource("Exp").Count = 245;
+        SlotMachine.Random = new System.Random(3);
+        Player.Tap("SpinButton");
+        Player.Wait(3f);
+        Assert.Contains("text LevelUpText: Level 3! You get 750 credits.", Player.Look());
+        Player.Tap("LevelUpOK");
+        Assert.Contains("text Exp: Level 3, " + user.Exp + " XP", Player.Look());
     }
 
     [Fact]
