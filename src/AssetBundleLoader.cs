@@ -45,11 +45,11 @@ public class AssetBundleLoader
 		        StatsManager.Instance.LogEvent("MachineLoadRetry", new Dictionary<string, object> { { "machine", machineName } });
 	        }
 	        
-            success = false;
-
             if (retryCount > 2) //3 Try
             {
+                success = false;
 		        StatsManager.Instance.LogEvent("MachineLoadFail", new Dictionary<string, object> { { "machine", machineName } });
+                m_WWW.Dispose();
                 break;
             }
 

@@ -92,6 +92,7 @@ public class AssetBundleManager : MonoBehaviour
                     // load the file on a later launch.
                     File.WriteAllBytes(Application.persistentDataPath + "/" + PreLobbyLogic.DISK_GAME_BYTES_NAME, gamewww.bytes);
                 }
+                gamewww.Dispose();
                 // The lobby cards are only placed in the cache here; the bundle returned by the
                 // download is never opened.
                 bool cached = Caching.IsVersionCached(PlatformConstants.S3_BASE + "/Content/" + PlatformConstants.GAME_VERSION + "/" + platformFolder + "LobbyCards.unity3d", UserManager.Instance.User.LastBundleConfig.LobbyCardsVersion);
@@ -107,6 +108,7 @@ public class AssetBundleManager : MonoBehaviour
                     {
                         Debug.Log("Lobby cards loaded from net");
                     }
+                    cardswww.Dispose();
                 }
             }
         }
@@ -185,7 +187,13 @@ public class AssetBundleManager : MonoBehaviour
         {
             if (LoadQueue.Count > 0)
             {
-                yield return StartCoroutine(Preload(LoadQueue.Dequeue()));
+                BundleDescription desc = LoadQueue.Dequeue();
+
+                // Skips a bundle that a promoted download is already fetching.
+                if (!CurrentDownloads.ContainsKey(desc))
+                {
+                    yield return StartCoroutine(Preload(desc));
+                }
             }
             
             yield return new WaitForSeconds(frequency);
@@ -229,11 +237,11 @@ public class AssetBundleManager : MonoBehaviour
 		        StatsManager.Instance.LogEvent("MachinePreLoadRetry", new Dictionary<string, object> { { "machine", bundle.Name } });
 	        }
 	        
-            success = false;
-
             if (retryCount > 2) //3 Try
             {
+                success = false;
 		        StatsManager.Instance.LogEvent("MachinePreLoadFail", new Dictionary<string, object> { { "machine", bundle.Name } });
+                download.Dispose();
                 break;
             }
 

@@ -514,6 +514,7 @@ public class GameLogic : MonoBehaviour {
             yield return new WaitForFixedUpdate();
         }
         this.FadeAlpha = 0f;
+        Destroy(this.Fade);
         this.Fade = null;
         yield return new WaitForSeconds(completionWaitTime);
         this.RaiseTransitionComplete();

@@ -228,12 +228,11 @@ public class StatsManager {
 		if(user.Stats.LastPossibleSessionEnd != null && (DateTime.UtcNow - (DateTime)user.Stats.LastPossibleSessionEnd).TotalSeconds > SESSION_TIMEOUT) {
 			newSession = true;
 			
-			// Clearing Initialized forces Init to restart the Flurry and Amplitude sessions.
-			// InitializedByLoad is cleared after the call, so a later load-triggered Init is
-			// blocked only by Initialized.
+			// Clearing Initialized and InitializedByLoad forces Init to restart the Flurry and
+			// Amplitude sessions.
 			Initialized = false;
-			Init();
 			InitializedByLoad = false;
+			Init();
 		}
 		
 		if(newSession) {

@@ -37,6 +37,11 @@ public class SymbolBGEffect : MonoBehaviour
 
 		// Start fade in and then after animation length fade out
 		sprite.color = new Color(1f, 1f, 1f, 0f);
+		// A display still running is dropped first, so its fade-out callback cannot hide this one.
+		if (this.Seq != null)
+		{
+			this.Seq.Kill();
+		}
 		this.Seq = new Sequence();
 		this.Seq.Append(HOTween.To(sprite, time, new TweenParms().Prop("color", new Color(1f, 1f, 1f, 1f))));
 		// Each fade takes 0.2 s, so the sequence spans length; length 1.0 holds 0.6 s.

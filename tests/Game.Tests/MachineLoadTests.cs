@@ -81,6 +81,20 @@ public class MachineLoadTests
     }
 
     [Fact]
+    public void ThePreloadLoopSkipsAMachineThatAPromotedDownloadFetches()
+    {
+        Fresh.StartGame();
+        UserManager.Instance.User.LevelNum = 2;
+        Player.Tap("ChineseGarden");
+        AssetBundleManager.Instance.RefreshBundleConfig();
+        AssetBundleManager.Instance.StartCoroutine(AssetBundleManager.Instance.PreloadLoop(0f, 1f));
+        Player.Wait(2f);
+
+        Assert.Single(Amplitude.Events, e => e.StartsWith("logEvent MachinePreLoadStart "));
+        Assert.NotNull(Object.FindObjectOfType(typeof(GameLogic)));
+    }
+
+    [Fact]
     public void BetUpAndDownStepThroughTheOpenBetsAndStopAtBothEnds()
     {
         Fresh.StartMachine("GoldRush");

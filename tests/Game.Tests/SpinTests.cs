@@ -20,6 +20,9 @@ public class SpinTests
         Assert.Contains("text Credits: 2,490", Player.Look());
         Player.Wait(1.5f);
         Assert.IsType<PlayPostSpinAnimationGameState>(MainStateMachine(logic).CurrentState);
+        Player.Wait(2f);
+        Assert.Contains("text Notif: 3 Lamp pays 6", Player.Look());
+        Assert.Contains("sprite Effect00: win_glow", Player.Look());
         Player.Tap("SpinButton");
 
         Assert.IsType<IdleGameState>(MainStateMachine(logic).CurrentState);
