@@ -69,7 +69,7 @@ public class GameLogic : MonoBehaviour {
         // The instantiated Double or Nothing screen replaces slot 3 of Screens, so LookupScreen
         // and the hide-all loops in the transitions find the live instance. Screens must have at
         // least four entries.
-        Screens[3] = DoubleOrNothing as ScreenBehavior;
+        Screens[3] = DoubleOrNothing;
         CurrentScreen = MainSlot;
         ToggleVisibility(MainSlot, true);
         ToggleVisibility(Bonus, false);
@@ -78,13 +78,13 @@ public class GameLogic : MonoBehaviour {
 
         //Deal with onComplete for the whole bloody game
         GameStateMachine.Instance.Game = this;
-        ((GameState)GameStateMachine.Instance.CurrentState).TransitionComplete();
+        GameStateMachine.Instance.CurrentState.TransitionComplete();
 
         UI.UIAdjustmentsAllowed = true;
         this.SecondaryUIEnabled = true;
 
         UI.Modal = ModalMode.Blocked;
-        AdjustForAspectRatio(((float)Screen.width/(float)Screen.height)<=1.55);
+        AdjustForAspectRatio(((float)Screen.width/Screen.height)<=1.55);
 
         //Ties in event handlers for the eventual disposal of this instance, as well as general input handling
         TieIntoUI();
@@ -175,7 +175,7 @@ public class GameLogic : MonoBehaviour {
     }
 
     private void UI_OnSoundSettingsChanged() {
-        ((Component)this.Background).SendMessage("UpdateSounds", SendMessageOptions.DontRequireReceiver);
+        this.Background.SendMessage("UpdateSounds", SendMessageOptions.DontRequireReceiver);
     }
 
     private void UI_OnJumpToMachine(string machineName, string loadType) {
@@ -187,13 +187,13 @@ public class GameLogic : MonoBehaviour {
             false, 0L, false, 0.0, StatTarget.All);
            
         // This object carries the machine name and load type for the Slot scene load that follows.
-        LoadTarget loadtarget = new GameObject("LoadTarget").AddComponent<LoadTarget>() as LoadTarget;
+        LoadTarget loadtarget = new GameObject("LoadTarget").AddComponent<LoadTarget>();
         loadtarget.MachineName = machineName;
         loadtarget.LoadType = loadType;
         if (this.OnDirectSlotJump != null) {
-            this.OnDirectSlotJump((object)this, EventArgs.Empty);
+            this.OnDirectSlotJump(this, EventArgs.Empty);
         }
-        ((Component)this.UI.Camera).gameObject.SetActive(false);
+        this.UI.Camera.gameObject.SetActive(false);
         Application.LoadLevel("Slot");
     }
 
@@ -211,7 +211,7 @@ public class GameLogic : MonoBehaviour {
         if (!this.SecondaryUIEnabled) {
             return;
         }
-        ((Component)this.UI.MenuDialog).gameObject.SetActive(true);
+        this.UI.MenuDialog.gameObject.SetActive(true);
         this.UI.Modal = ModalMode.Dialog;
     }
 
@@ -248,15 +248,15 @@ public class GameLogic : MonoBehaviour {
     public void UIHelpClosed() {
         StatsManager.Instance.QuickEvent("Machine_HelpClosed");
 
-        ((Component)this.HelpDialog).gameObject.SetActive(false);
-        ((Component)this.CurrentScreen).gameObject.SetActive(true);
+        this.HelpDialog.gameObject.SetActive(false);
+        this.CurrentScreen.gameObject.SetActive(true);
         this.UI.ActivateUI();
         this.UI.Modal = ModalMode.Off;
     }
 
     private void UI_OnDisplayingHelp() {
-        ((Component)this.CurrentScreen).gameObject.SetActive(false);
-        ((Component)this.Background).gameObject.SetActive(true);
+        this.CurrentScreen.gameObject.SetActive(false);
+        this.Background.gameObject.SetActive(true);
         this.UI.DeactivateUI();
     }
 
@@ -265,8 +265,7 @@ public class GameLogic : MonoBehaviour {
         if (GameConfig.Instance.Loaded)
             return;
         TextAsset textAsset = Resources.Load("Game") as TextAsset;
-        Stream gameConfig = (Stream)new MemoryStream(textAsset.bytes);
-        GameConfig.Instance.LoadConfig(gameConfig);
+        GameConfig.Instance.LoadConfig(new MemoryStream(textAsset.bytes));
     }
 	
     private void OnDestroy() {
@@ -304,7 +303,7 @@ public class GameLogic : MonoBehaviour {
             return;
         GUI.color = new Color(1f, 1f, 1f, this.FadeAlpha);
         // The quad is drawn 5 px past every edge so that no border shows around the overlay.
-        GUI.DrawTexture(new Rect(-5f, -5f, (float)(Screen.width + 10), (float)(Screen.height + 10)), (Texture)this.Fade);
+        GUI.DrawTexture(new Rect(-5f, -5f, Screen.width + 10, Screen.height + 10), this.Fade);
     }
     
     public void RaiseTransitionComplete() {
@@ -313,13 +312,13 @@ public class GameLogic : MonoBehaviour {
         }
         if(this.TransitionComplete == null)
             return;
-        this.TransitionComplete((object)this, EventArgs.Empty);
+        this.TransitionComplete(this, EventArgs.Empty);
     }
 
     public void RaiseTransitionMidway() {
         if(this.TransitionMidway == null)
             return;
-        this.TransitionMidway((object)this, EventArgs.Empty);
+        this.TransitionMidway(this, EventArgs.Empty);
     }
 
     public IEnumerator StartFlipTransition(TransitionTarget target, ScreenBehavior nextScreen, TransitionType type, TransitionDialog dialog) {
@@ -344,9 +343,9 @@ public class GameLogic : MonoBehaviour {
         this.flipOrig.SetActive(true);
         // The dialog, or the transition itself when there is no dialog, only starts once the old
         // screen has shrunk to half size.
-        HOTween.To((object)this.flipOrig.transform, 0.5f, new TweenParms().Prop("localScale", (object)new Vector3(0.5f, 0.5f, 1f)).OnComplete((TweenDelegate.TweenCallback)(() => {
+        HOTween.To(this.flipOrig.transform, 0.5f, new TweenParms().Prop("localScale", new Vector3(0.5f, 0.5f, 1f)).OnComplete(() => {
             this.ShowTransitionDialog(target, nextScreen, type, dialog);
-        })));
+        }));
         yield return null;
     }
     
@@ -354,37 +353,37 @@ public class GameLogic : MonoBehaviour {
         Sequence sequence = new Sequence();
         // The true argument makes the rotation relative. The old snapshot turns from facing
         // forward to edge-on at 90 degrees before it is destroyed and the new one appears.
-        sequence.Append((IHOTweenComponent)HOTween.To((object)this.flipOrig.transform, 0.5f, new TweenParms().Prop("rotation", (object)Quaternion.Euler(new Vector3(0f, 90f, 0f)), true).Ease(EaseType.Linear)));
-        sequence.AppendCallback((TweenDelegate.TweenCallback)(() => {
-            UnityEngine.Object.Destroy((UnityEngine.Object)this.flipOrig);
+        sequence.Append(HOTween.To(this.flipOrig.transform, 0.5f, new TweenParms().Prop("rotation", Quaternion.Euler(new Vector3(0f, 90f, 0f)), true).Ease(EaseType.Linear)));
+        sequence.AppendCallback(() => {
+            UnityEngine.Object.Destroy(this.flipOrig);
             this.flipNext.SetActive(true);
-        }));
-        sequence.Append((IHOTweenComponent)HOTween.To((object)this.flipNext.transform, 0.5f, new TweenParms().Prop("rotation", (object)Quaternion.Euler(new Vector3(0f, 90f, 0f)), true).Ease(EaseType.Linear)));
-        sequence.AppendCallback((TweenDelegate.TweenCallback)(() => {
+        });
+        sequence.Append(HOTween.To(this.flipNext.transform, 0.5f, new TweenParms().Prop("rotation", Quaternion.Euler(new Vector3(0f, 90f, 0f)), true).Ease(EaseType.Linear)));
+        sequence.AppendCallback(() => {
             UI.UpdateLargeNotif(null);
-        }));
-        sequence.Append((IHOTweenComponent)HOTween.To((object)this.flipNext.transform, 0.5f, new TweenParms().Prop("localScale", (object)new Vector3(1f, 1f, 1f))));
-        sequence.AppendCallback((TweenDelegate.TweenCallback)(() => {
-            UnityEngine.Object.Destroy((UnityEngine.Object)this.flipNext);
+        });
+        sequence.Append(HOTween.To(this.flipNext.transform, 0.5f, new TweenParms().Prop("localScale", new Vector3(1f, 1f, 1f))));
+        sequence.AppendCallback(() => {
+            UnityEngine.Object.Destroy(this.flipNext);
             this.ToggleVisibility(screen, true);
             // CurrentScreen only changes once the last tween step has run. Before that, input and
             // Autospinning still act on the old screen.
             this.CurrentScreen = screen;
             this.CurrentScreen.GetComponent<SlotMachineView>().DragModeEnabled = true;
             this.RaiseTransitionComplete();
-        }));
-        ((ABSTweenComponent)sequence).Play();
+        });
+        sequence.Play();
     }
     
     public ScreenBehavior LookupScreen(ScreenStateMachine screenSM) {
         foreach (ScreenBehavior sb in this.Screens)
-            if((object)sb.GetStateMachine() == (object)screenSM) //intentional reference equality
+            if(sb.GetStateMachine() == screenSM)
                 return sb;
         return null;
     }
 
     public void Transition(TransitionTarget target, TransitionType type, TransitionDialog dialog) {
-        HOTween.Kill((object)this.UI.Camera.transform);
+        HOTween.Kill(this.UI.Camera.transform);
         ScreenBehavior nextScreen;
         switch (target) {
             case TransitionTarget.Bonus:
@@ -422,16 +421,16 @@ public class GameLogic : MonoBehaviour {
         if (dialog is TouchToBeginTransitionDialog) {
             switch (target) {
                 case TransitionTarget.Bonus:
-                    ((Component)this.Background).SendMessage("ShowBonusTransition", (object)dialog, SendMessageOptions.DontRequireReceiver);
+                    this.Background.SendMessage("ShowBonusTransition", dialog, SendMessageOptions.DontRequireReceiver);
                     break;
                 case TransitionTarget.FreeSpinSlot:
-                    ((Component)this.Background).SendMessage("ShowFreeSpinTransition", (object)dialog, SendMessageOptions.DontRequireReceiver);
+                    this.Background.SendMessage("ShowFreeSpinTransition", dialog, SendMessageOptions.DontRequireReceiver);
                     break;
             }
             this.UI.Modal = ModalMode.Dialog;
             // UITransitionConfirm runs this stored action. The action must be set before the
             // confirm button can be pressed.
-            this.TransitionApproveAction = (Action)(() => this.CompleteTransition(screen, type));
+            this.TransitionApproveAction = () => this.CompleteTransition(screen, type);
             this.UI.TransitionDialog.SetActive(true);
         } else {
             // Any other dialog type returns here without completing the transition.
@@ -439,17 +438,17 @@ public class GameLogic : MonoBehaviour {
                 return;
             switch (target) {
                 case TransitionTarget.Bonus:
-                    ((Component)this.Background).SendMessage("ShowBonusTransition", (object)dialog, SendMessageOptions.DontRequireReceiver);
+                    this.Background.SendMessage("ShowBonusTransition", dialog, SendMessageOptions.DontRequireReceiver);
                     break;
                 case TransitionTarget.FreeSpinSlot:
-                    ((Component)this.Background).SendMessage("ShowFreeSpinTransition", (object)dialog, SendMessageOptions.DontRequireReceiver);
+                    this.Background.SendMessage("ShowFreeSpinTransition", dialog, SendMessageOptions.DontRequireReceiver);
                     break;
             }
             this.UI.Modal = ModalMode.Dialog;
-            this.TransitionApproveAction = (Action)(() => this.CompleteTransition(screen, type));
+            this.TransitionApproveAction = () => this.CompleteTransition(screen, type);
             // The pick-reward dialog confirms by itself when it completes, instead of waiting for
             // the transition button.
-            dialog.OnComplete += (Action)(() => this.UITransitionConfirm());
+            dialog.OnComplete += () => this.UITransitionConfirm();
         }
     }
     
@@ -498,7 +497,7 @@ public class GameLogic : MonoBehaviour {
             yield return new WaitForFixedUpdate();
         }
         this.FadeAlpha = 1f;
-        ((Component)this.Background).SendMessage("HideTransition", SendMessageOptions.DontRequireReceiver);
+        this.Background.SendMessage("HideTransition", SendMessageOptions.DontRequireReceiver);
         this.UI.Modal = ModalMode.Off;
         this.RaiseTransitionMidway();
         
@@ -636,14 +635,14 @@ public class GameLogic : MonoBehaviour {
         } else if (sb is PachinkoBonusView) {
             (sb as PachinkoBonusView).Reset();
         }
-        ((Component)sb).gameObject.SetActive(value);
+        sb.gameObject.SetActive(value);
         if (value) {
             // The background receives the screen's ScreenType as a message name, except Double or
             // Nothing, which uses a fixed name.
             if (sb is DoubleOrNothingView) {
-                ((Component)this.Background).SendMessage("DoubleOrNothing", SendMessageOptions.DontRequireReceiver);
+                this.Background.SendMessage("DoubleOrNothing", SendMessageOptions.DontRequireReceiver);
             } else {
-                ((Component)this.Background).SendMessage(sb.ScreenType, SendMessageOptions.DontRequireReceiver);
+                this.Background.SendMessage(sb.ScreenType, SendMessageOptions.DontRequireReceiver);
             }
         }
     }
@@ -662,9 +661,8 @@ public class GameLogic : MonoBehaviour {
                 if (value) {
                     UI.SetSpinButtonArt("slotmachine_button_spin_auto");
                     this.UI.CancelReenableSleep();
-                    // -1 is Unity's never-sleep value, used so the device stays awake while
-                    // autospinning.
-                    Screen.sleepTimeout = -1;
+                    // The device stays awake while autospinning.
+                    Screen.sleepTimeout = SleepTimeout.NeverSleep;
                 } else {
                     UI.SetSpinButtonArt("slotmachine_button_spin");
                     this.UI.StartReenableSleep();
@@ -721,7 +719,7 @@ public class GameLogic : MonoBehaviour {
     }
 
     public void DuckBGAudio(float time) {
-        ((Component)this.Background).SendMessage("DuckBGAudio", (object)time, SendMessageOptions.DontRequireReceiver);
+        this.Background.SendMessage("DuckBGAudio", time, SendMessageOptions.DontRequireReceiver);
     }
 
     private void UI_OnShakeScreen() {
@@ -798,6 +796,6 @@ public class GameLogic : MonoBehaviour {
         this.UI.Modal = ModalMode.Dialog;
     }
     public void TriggerEffect(TriggerPoint trigger) {
-        ((Component)this.Background).SendMessage("TriggerEffects", (object)trigger, SendMessageOptions.DontRequireReceiver);
+        this.Background.SendMessage("TriggerEffects", trigger, SendMessageOptions.DontRequireReceiver);
     }
 }
