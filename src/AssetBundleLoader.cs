@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-#pragma warning disable 0626
-
 /// <summary>
 /// Downloads one versioned bundle through Unity's cache and keeps both the bundle and the loaded
 /// machine asset so Cleanup can release them later.
@@ -76,9 +74,7 @@ public class AssetBundleLoader
                     // The sixth space-separated word of a CRC error is read as the hex CRC with
                     // dots removed; an error worded differently throws here.
                     string[] parts = m_WWW.error.Split(' ');
-                    uint crc2 = 0;
-
-                    crc2 = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
+                    uint crc2 = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
                     Debug.Log("NEW CRC2 IS " + crc2);
 
                     m_WWW.Dispose();
@@ -104,9 +100,7 @@ public class AssetBundleLoader
                 {
                     Debug.Log("[HTTP FAIL] CRC CHECK " + url + m_WWW.error);
                     string[] parts = m_WWW.error.Split(' ');
-                    uint crc = 0;
-
-                    crc = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
+                    uint crc = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
 
                     m_WWW.Dispose();
                     m_WWW = WWW.LoadFromCacheOrDownload(url, version, crc);

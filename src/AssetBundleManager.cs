@@ -84,8 +84,6 @@ public class AssetBundleManager : MonoBehaviour
 
                 if (string.IsNullOrEmpty(gamewww.error))
                 {
-                    Stream s = new MemoryStream(gamewww.bytes);
-
                     Debug.Log("Game file loaded from Net");
 
                     // Written to persistent storage under the name PreLobbyLogic reads, so it can
@@ -208,11 +206,8 @@ public class AssetBundleManager : MonoBehaviour
     {
     	StatsManager.Instance.LogEvent("MachinePreLoadStart", new Dictionary<string, object> { { "machine", bundle.Name } });
 
-        AssetBundleLoader loader = new AssetBundleLoader();
-
         string url = bundle.GetURL(platformFolder, PlatformConstants.GAME_VERSION + "/");
         int version = bundle.Version;
-        string assetName = bundle.Name;
         
         while (!Caching.ready) // Wait until cache is ready if not already
                yield return null;
@@ -264,9 +259,7 @@ public class AssetBundleManager : MonoBehaviour
                 if (download.error.Contains("CRC"))
                 {
                     string[] parts = download.error.Split(' ');
-                    uint crc2 = 0;
-
-                    crc2 = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
+                    uint crc2 = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
                     Debug.Log("NEW CRC2 IS " + crc2);
 
                     download.Dispose();
@@ -291,9 +284,7 @@ public class AssetBundleManager : MonoBehaviour
                 {
                     Debug.Log("[HTTP FAIL] CRC CHECK " + url + download.error);
                     string[] parts = download.error.Split(' ');
-                    uint crc = 0;
-
-                    crc = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
+                    uint crc = System.Convert.ToUInt32(parts[5].Replace(".", string.Empty), 16);
 
                     download.Dispose();
                     download = WWW.LoadFromCacheOrDownload(url, version, crc);

@@ -706,7 +706,7 @@ public class LobbyLogic : MonoBehaviour
 		}
 
         UserManager.Instance.User.CurrentLobby = lobbyIndex;
-        AsyncOperation operation = Application.LoadLevelAsync("Lobby1");
+        Application.LoadLevelAsync("Lobby1");
     }
 
     void ShowLoadingBar(bool isLoadingNextLobby)

@@ -18,7 +18,7 @@ public class PachinkoBall : MonoBehaviour {
 	void Start () {
 		Vector3 spawnPos = this.transform.position;
 		if( SpawnEffectPrefab != null ) {
-			GameObject spawnEffectGO = (GameObject)Instantiate( SpawnEffectPrefab, spawnPos, Quaternion.identity );
+			Instantiate( SpawnEffectPrefab, spawnPos, Quaternion.identity );
 		}
 		
 		PachinkoHitSound hitSound = GetComponent<PachinkoHitSound>();
@@ -31,7 +31,7 @@ public class PachinkoBall : MonoBehaviour {
 	{
 		Vector3 spawnPos = this.transform.position;
 		if( ExpireEffectPrefab != null ) {
-			GameObject spawnEffectGO = (GameObject)Instantiate( ExpireEffectPrefab, spawnPos, Quaternion.identity );
+			Instantiate( ExpireEffectPrefab, spawnPos, Quaternion.identity );
 		}
 	}
 	

@@ -5,7 +5,6 @@ using Engine;
 using System.Collections.Generic;
 using Holoville.HOTween;
 
-#pragma warning disable 0626
 /// <summary>
 /// Pairs a source position with a target position; no member of this file reads or writes it.
 /// </summary>
@@ -20,8 +19,6 @@ public class StickySwappedIndex
 	public int Source;
 	public Engine.Symbol SwappedSymbol;
 }
-
-#pragma warning restore 0626
 
 /// <summary>
 /// Scene entry for machine loading: animates the bar to half, sets the theme, frees the previous

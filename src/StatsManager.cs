@@ -593,8 +593,7 @@ public class StatsManager {
 			// Track partners + other POST purchase tracking
 			
 			// Map our "purchase amount" -> item name for the remaining networks
-			string itemName = string.Empty;
-			itemName = "purchase" + UserManager.Instance.GetExperiment("E2").ToString() + "pass2";
+			string itemName = "purchase" + UserManager.Instance.GetExperiment("E2").ToString() + "pass2";
 			
 			// Track Adjust purchase
 			Adjust.trackRevenue(cents, null, null);
