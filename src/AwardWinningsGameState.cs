@@ -257,7 +257,7 @@ public class AwardWinningsGameState : SlotsGameState
 
 		List<WinningLine> lines = new List<WinningLine>();
 		List<WinningScatter> scatters = new List<WinningScatter>();
-		bool hasMegaWin = false;
+		bool hasFiveOfAKind = false;
 
 		foreach(Winning win in credInterWinnings)
 		{
@@ -267,7 +267,7 @@ public class AwardWinningsGameState : SlotsGameState
 
 				// A five-symbol line marks the win as five of a kind.
 				if((win as WinningLine).Payout.Count == 5)
-					hasMegaWin = true;
+					hasFiveOfAKind = true;
 			}
 			else if(win is WinningScatter)
 			{
@@ -294,7 +294,7 @@ public class AwardWinningsGameState : SlotsGameState
 			BigWinType bigwin = BigWinType.Not;
 			double winningsTotal = LastSpin.AllWinnings().SumResource("Credits");
 			
-			if(hasMegaWin)
+			if(hasFiveOfAKind)
 				bigwin = BigWinType.FiveOfAKind;
 			
 			// Thresholds are multiples of the bet, and a threshold of zero disables that tier.
@@ -344,7 +344,7 @@ public class AwardWinningsGameState : SlotsGameState
 
 			animations.Add(new AllWinningLinesAnimations(lines, scatters, LastSpin.AllWinnings().SumResource("Credits"), autoSpinning, bigwin, soundEff));
 			// Win to bet ratio: 3000 won on a bet of 100 gives 30.
-			double multiplier = (double)winningsTotal/(double)LastSpin.BetAmount;
+			double multiplier = winningsTotal/LastSpin.BetAmount;
 			
 			UserManager.Instance.SetQuestResource("Single_Spin_Multiplier",multiplier, false);
 			UserManager.Instance.SetQuestResource("Single_Spin_Absolute",winningsTotal, false);
@@ -365,16 +365,16 @@ public class AwardWinningsGameState : SlotsGameState
 			//////////////////////////
 
 			// // credit wins
-			foreach(var crediaWin in credInterWinnings)
+			foreach(var creditWin in credInterWinnings)
 			{
-				if(crediaWin is WinningLine)
+				if(creditWin is WinningLine)
 				{
-					animations.Add(new WinningLineAnimation(crediaWin as WinningLine, LastSpin.BetAmount, User));
+					animations.Add(new WinningLineAnimation(creditWin as WinningLine, LastSpin.BetAmount, User));
 				}
 
-				else if(crediaWin is WinningScatter)
+				else if(creditWin is WinningScatter)
 				{
-					animations.Add(new WinningScatterAnimation(crediaWin as WinningScatter, LastSpin.BetAmount, User));
+					animations.Add(new WinningScatterAnimation(creditWin as WinningScatter, LastSpin.BetAmount, User));
 				}
 			}
 		}

@@ -37,7 +37,7 @@ public class FinalizeSpinGameState : SlotsGameState
         	GameLogic.UI.UpdateCredits(User.Credits,false);
         		
         	
-			var winning = Engine.ResourceEx.SumResource(LastSpin.AllWinnings(), "Credits");
+			var winning = LastSpin.AllWinnings().SumResource("Credits");
 			// Win to bet ratio for the rating prompt: 500 on a bet of 100 gives 5.
 			var multi = winning / LastSpin.BetAmount;
 

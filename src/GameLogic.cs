@@ -147,9 +147,9 @@ public class GameLogic : MonoBehaviour {
         this.UI.PurchaseDialog.Purchase(id);
     }	
 
-    void Instance_OnCreditsRedeemed(float obj)
+    void Instance_OnCreditsRedeemed(float credits)
     {
-        this.UI.RedeemedCreditsDialog.Open(obj);
+        this.UI.RedeemedCreditsDialog.Open(credits);
         this.UI.Modal = ModalMode.Dialog;
     }
 
@@ -726,8 +726,8 @@ public class GameLogic : MonoBehaviour {
         this.CurrentScreen.Shake(0.0f);
     }
 
-    private void UI_OnMusicPlayed(float obj) {
-        DuckBGAudio(obj);
+    private void UI_OnMusicPlayed(float length) {
+        DuckBGAudio(length);
     }
 
     public void CheckIncentives() {

@@ -122,10 +122,10 @@ public class FinishAutoSpin : SlotsGameState
         // this throws.
         UserManager.Instance.SetQuestResource(SlotMachine.Config.Name+ "_Freespin_Result",(StateMachine as AutoSpinSlotsStateMachine).TotalWinnings,false);
 
-        ShowFreeSpinSummaryDialogAnimation wannings = new ShowFreeSpinSummaryDialogAnimation { TotalWinnings = (StateMachine as AutoSpinSlotsStateMachine).TotalWinnings };
-        View.DisplayAnimation(wannings);
+        ShowFreeSpinSummaryDialogAnimation summary = new ShowFreeSpinSummaryDialogAnimation { TotalWinnings = (StateMachine as AutoSpinSlotsStateMachine).TotalWinnings };
+        View.DisplayAnimation(summary);
         // Returns to idle only after the summary animation's duration has elapsed.
-        View.AddTimerEntry(wannings.Duration, ExitAutoSpin);
+        View.AddTimerEntry(summary.Duration, ExitAutoSpin);
 
         if (SlotMachine.Config.StickyClearPattern == "Transition")
         {

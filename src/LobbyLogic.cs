@@ -597,10 +597,10 @@ public class LobbyLogic : MonoBehaviour
         EarnButtonNotif.Trigger();
     }
 
-    private void Ads_OnCreditsRedeemed(float obj)
+    private void Ads_OnCreditsRedeemed(float credits)
     {
         ModalBG.gameObject.SetActive(true);
-        RedeemedCreditsDialog.Open(obj);
+        RedeemedCreditsDialog.Open(credits);
     }
 
     void UI_OnDialogBlockComplete()
