@@ -256,8 +256,8 @@ public class StatsManager {
 			parameters.Add("level", user.Level.LevelNum.ToString());
 			parameters.Add("UserID", user.UserID);
 			parameters.Add("levelBucket", getLevelBucket(user.Level.LevelNum));
-			// InstallDate is cast without a null check. This is safe here because NewInstall at
-			// line 195 always sets it before this point.
+			// InstallDate is cast without a null check. This is safe here because NewInstall, at
+			// the top of SessionStart, sets it whenever it is missing.
 			parameters.Add("installWeek", GetWeekOf(((DateTime)user.Stats.InstallDate).ToPST().Date).ToString("d"));
 			parameters.Add("payerStatus", user.Stats.PayerStatus.ToString());
 			parameters.Add("playerTenure", Math.Floor((DateTime.UtcNow - (DateTime)user.Stats.InstallDate).TotalDays).ToString());
@@ -301,15 +301,15 @@ public class StatsManager {
 					user.GetResource("Daily_Bonus_Collected").Count = 0;
 				}
 				// Missing a full calendar day resets the consecutive-day streak. Playing on the
-				// next day keeps it, and line 302 then increments it.
+				// next day keeps it, and the daily block below then increments it.
 				if(dayDelta >= 2) {
 					user.GetResource("Concurrent_Days_Played").Count = 0;
 				}
 				
 				user.GetResource("TangoGiftReceived").Count = 0;
 			}
-			// This block runs at most once per PST calendar day, because LastPlayedDay is set at
-			// line 301. The daily grace-day burn and upper-band bump therefore happen once a day.
+			// This block runs at most once per PST calendar day, because LastPlayedDay is set
+			// inside it. The daily grace-day burn and upper-band bump therefore happen once a day.
 			if(user.Stats.LastPlayedDay == null || DateTime.UtcNow.ToPST().Date != ((DateTime)user.Stats.LastPlayedDay).ToPST().Date) {
 				eventName = "firstSessionPlayerInfo";
 				parameters = new Dictionary<string, object>();
