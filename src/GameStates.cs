@@ -15,14 +15,14 @@ public class WaitGameState : SlotsGameState
     {
         base.EnterState();
         
-        View.OnWaitComplete += StateMachine_OnWaitComplete;
+        View.OnWaitComplete += View_OnWaitComplete;
     }
 
-    void StateMachine_OnWaitComplete(object sender, EventArgs e)
+    void View_OnWaitComplete(object sender, EventArgs e)
     {
         // Unsubscribe before transitioning so this fires only once; a later wait completion from
         // the view would otherwise transition to Next again.
-        View.OnWaitComplete -= StateMachine_OnWaitComplete;
+        View.OnWaitComplete -= View_OnWaitComplete;
         StateMachine.TransitionTo(Next);
     }
 }

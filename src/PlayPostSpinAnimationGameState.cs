@@ -31,7 +31,7 @@ public class PlayPostSpinAnimationGameState : SlotsGameState
 		
 		// Each cycle creates a new instance, so these handlers are removed in ExitState. Otherwise
 		// earlier instances would keep reacting.
-		View.OnSpin 				+= UIBridge_OnSpin;
+		View.OnSpin 				+= View_OnSpin;
 		View.OnClearAnimations 		+= View_OnClearAnimations;
 		GameLogic.OnDoubleOrNothing += TriggerDoubleOrNothing;
 		
@@ -77,7 +77,7 @@ public class PlayPostSpinAnimationGameState : SlotsGameState
 	public override void ExitState()
 	{
 		View.OnClearAnimations -= View_OnClearAnimations;
-		View.OnSpin 				-= UIBridge_OnSpin;
+		View.OnSpin 				-= View_OnSpin;
 		GameLogic.OnDoubleOrNothing -= TriggerDoubleOrNothing;
 		GameLogic.SecondaryUIEnabled = false;
 		View.OnAnimationComplete -= OnAnimationCompleteCycle;		
@@ -151,7 +151,7 @@ public class PlayPostSpinAnimationGameState : SlotsGameState
 	/// <summary>
 	/// Callback handler for when we are stopped since the user clicked spin.
 	/// </summary>
-	void UIBridge_OnSpin(object sender, EventArgs e)
+	void View_OnSpin(object sender, EventArgs e)
 	{
 		bool userInitiated = false;
 		// Expects at least one queued animation; an empty list throws here.
