@@ -45,8 +45,8 @@ public class SlotLoader : MonoBehaviour
 		
 		LoadTarget target = FindObjectOfType(typeof(LoadTarget)) as LoadTarget;
 		
-		// LoadLevel does not stop this coroutine, so execution continues and reads target below
-		// even when it is null.
+		// The lobby loads at the end of this frame and destroys this loader, which stops the
+		// coroutine at the tween below, before target is read.
 		if (target == null)
 		{
 			StatsManager.Instance.QuickEvent("MachineLoad_CouldNotFindTarget");
@@ -157,7 +157,8 @@ public class SlotLoader : MonoBehaviour
 		if (bundle == null)
 		{
 			Application.LoadLevel("Lobby1");
-			// yield return null only waits one frame; after it the code still dereferences bundle.
+			// The lobby loads at the end of this frame and destroys this loader, so the coroutine
+			// does not resume to read bundle.
 			yield return null;
 		}
 		string platformFolder = "Android/";
